@@ -1,5 +1,4 @@
 using Evvezo.PianoChallenge;
-using Evvezo.Scoreboard;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using player;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,0 +1,7 @@
+public enum MessageBusType
+{
+    Evt_Room_Join_Status,
+    OnPlusExp,
+    OnForceLevel,
+    UserPlayRecordChanged
+}

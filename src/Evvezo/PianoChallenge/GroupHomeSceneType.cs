@@ -1,0 +1,9 @@
+namespace Evvezo.PianoChallenge
+{
+    public enum GroupHomeSceneType
+    {
+        Home,
+        BattleHome,
+        SettingUI
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evvezo.PianoChallenge
+{
+	public class SessionData
+	{
+		public LevelDataModel currentLevel;
+	}
+}

@@ -1,0 +1,8 @@
+namespace Evvezo.Utils
+{
+	public enum RewardType
+	{
+		Ruby,
+		Custom
+	}
+}

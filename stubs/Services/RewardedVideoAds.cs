@@ -1,0 +1,16 @@
+// Stand-in for the ad network's rewarded videos: every video is shown and watched to its end.
+using System;
+
+namespace Services
+{
+	public static class RewardedVideoAds
+	{
+		public static int Shown;
+
+		public static void Show(Action<bool> onClosed)
+		{
+			Shown++;
+			onClosed(true);
+		}
+	}
+}

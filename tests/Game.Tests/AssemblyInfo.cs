@@ -1,0 +1,4 @@
+using Xunit;
+
+// The engine stand-in is single-threaded like Unity.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
