@@ -14,12 +14,13 @@ public class Shake : MonoBehaviour
     public void PlayShakeCamera(float seconds)
     {
         // A shake during a shake only extends it; the first origin is kept.
-        if (shakeTime <= 0f)
+        bool running = shakeTime > 0f;
+        shakeTime = Mathf.Max(shakeTime, seconds);
+        if (!running)
         {
             origin = transform.localPosition;
             StartCoroutine(DoShake());
         }
-        shakeTime = Mathf.Max(shakeTime, seconds);
     }
 
     private IEnumerator DoShake()

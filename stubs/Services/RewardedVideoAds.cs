@@ -5,11 +5,8 @@ namespace Services
 {
 	public static class RewardedVideoAds
 	{
-		public static int Shown;
-
 		public static void Show(Action<bool> onClosed)
 		{
-			Shown++;
 			onClosed(true);
 		}
 	}

@@ -22,6 +22,15 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
+
+        /// <summary>Takes the size from PNG data; false for anything else.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
+            width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
+            height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
+            return true;
+        }
     }
 
     public class Sprite : Object
@@ -76,9 +85,9 @@ namespace UnityEngine
             Object asset;
             if (ext == ".png")
             {
-                int w = data.Length >= 24 ? (data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19]) : 0;
-                int h = data.Length >= 24 ? (data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23]) : 0;
-                asset = typeof(Texture).IsAssignableFrom(type) ? (Object)new Texture2D(w, h) : new Sprite(null, new Vector2(w, h));
+                var texture = new Texture2D(0, 0);
+                texture.LoadImage(data);
+                asset = typeof(Texture).IsAssignableFrom(type) ? (Object)texture : new Sprite(null, new Vector2(texture.width, texture.height));
             }
             else if (ext == ".wav" || ext == ".ogg" || ext == ".mp3")
             {

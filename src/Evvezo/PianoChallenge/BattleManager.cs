@@ -275,7 +275,8 @@ namespace Evvezo.PianoChallenge
 
 		public void GetUserInfo(ref string user_id, ref string user_name)
 		{
-			Debug.LogError("GetUserInfo 229 BattleManager.cs");
+			user_name = GenerateUserName();
+			user_id = "UserId_" + user_name;
 		}
 
 		public void HandleError(int result_code = -102)

@@ -52,7 +52,15 @@ namespace Evvezo.PianoChallenge
 
         public void RequestRankingData(Action<bool> OnRankingDataReceived)
         {
-            UnityEngine.Debug.LogError("RequestRankingData 25 OnlineRankingManager.cs");
+            // Within 30 s of the last request, or while one loads, answer with what is held.
+            if (status == Status.LOADING || (DateTime.Now - lastRequestTime).TotalSeconds < MAX_REQUEST_INTERVAL_IN_SECONDS)
+            {
+                OnRankingDataReceived(RankingLoaded);
+                return;
+            }
+            lastRequestTime = DateTime.Now;
+            status = Status.LOADING;
+            LoadLocalRanking(OnRankingDataReceived);
         }
 
         private void LoadLocalRanking(Action<bool> OnFinishedRequestParseCloud)

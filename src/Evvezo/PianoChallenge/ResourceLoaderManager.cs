@@ -1,0 +1,29 @@
+using System;
+using System.Net.Http;
+using UnityEngine;
+
+namespace Evvezo.PianoChallenge
+{
+	public class ResourceLoaderManager
+	{
+		readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+
+		/// <summary>
+		/// Downloads an image; callback gets it on the main thread, or null when the download fails.
+		/// </summary>
+		public void DownLoadTexture(string url, Action<Texture2D> callback)
+		{
+			AvNetworkManager network = SingletonMono<AvNetworkManager>.Instance;
+			http.GetByteArrayAsync(url).ContinueWith(task => network.RunOnMainThread(() =>
+			{
+				Texture2D texture = null;
+				if (task.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
+				{
+					texture = new Texture2D(2, 2);
+					texture.LoadImage(task.Result);
+				}
+				callback(texture);
+			}));
+		}
+	}
+}
