@@ -12,11 +12,11 @@ public static class Program
     public static void Main()
     {
         Host.Reset();
-        PSSongInfo song = new PSSongInfo { title = "Bundled", mp3File = "Songs/Bundled_audio" };
-        TileScene scene = TileScene.Open(song);
-        Console.WriteLine("Tile mode: " + Host.Get<UILabel>(scene.gameplay, "lbSongName").text);
+        TileScene.Managers();
+        TileScene scene = TileScene.Open(TileScene.Bundled);
+        Console.WriteLine("Tile mode: " + scene.Get<UILabel>("lbSongName").text);
         scene.TapStart();
-        scene.PlayToEnd();
+        scene.PlayUntil(() => SceneManager.Instance.CurrentScene != null, 120);
         PSGameplay result = SceneManager.Instance.CurrentData as PSGameplay;
         Console.WriteLine("Score: " + (result != null ? result.score : 0));
         Console.WriteLine("Stars: " + (result != null ? result.nStars : 0));

@@ -1,36 +1,39 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Brasanix;
 using Evvezo.PianoChallenge;
 using Evvezo.Utils;
 using UnityEngine;
 
 /// <summary>
-/// The host's part for the tile mode: the managers and the tile scene as the game's scenes hold them
-/// (prefabs, sprites, layers, stars), and a player's fingers on the tiles.
+/// The host's part for the tile mode: the first scene's managers, the tile scene as the game's
+/// scene holds it (prefabs, sprites, layers, stars), and a player's fingers on the tiles.
 /// </summary>
 public class TileScene
 {
-    public PSGameplayController controller;
+    public static readonly PSSongInfo Bundled = new PSSongInfo { title = "Bundled", mp3File = "Songs/Bundled_audio" };
+
     public PSGameplay gameplay;
     readonly Dictionary<int, PSNote> held = new Dictionary<int, PSNote>();
 
-    /// <summary>The managers of the first scene, then the tile scene opened with the song.</summary>
-    public static TileScene Open(PSSongInfo song)
+    public static void Managers()
     {
         GameObject managers = new GameObject("Managers");
         managers.AddComponent<SceneManager>();
         managers.AddComponent<AudioManager>();
         managers.AddComponent<AudioEffect>();
         AudioManager.Instance.Initialize();
+    }
 
-        GameObject root = Host.CreatePrefab("PSGameplay", typeof(PSGameplayController));
-        PSGameplay prefabGameplay = Host.Get<PSGameplay>(root.GetComponent<PSGameplayController>(), "gameplay");
-        Host.Set(prefabGameplay, "longNote", Note(typeof(PSLongNote), 11));
-        Host.Set(prefabGameplay, "simpleNote", Note(typeof(PSSimpleNote), 11));
-        GameObject start = Host.Get<GameObject>(prefabGameplay, "startNote");
+    public static TileScene Open(PSSongInfo song)
+    {
+        PSGameplayController controller = new GameObject("PSGameplay").AddComponent<PSGameplayController>();
+        TileScene scene = new TileScene { gameplay = Host.Get<PSGameplay>(controller, "gameplay") };
+        Host.Set(scene.gameplay, "longNote", Note(typeof(PSLongNote)));
+        Host.Set(scene.gameplay, "simpleNote", Note(typeof(PSSimpleNote)));
+        GameObject start = scene.Get<GameObject>("startNote");
         start.layer = 12;
-        start.transform.localPosition = new Vector3(-135, 0, 0);
         start.AddComponent<BoxCollider2D>();
         start.AddComponent<PSSimpleNote>().Setup(0, 0, 1);
         List<GameObject> stars = new List<GameObject>();
@@ -39,23 +42,19 @@ public class TileScene
             GameObject star = new GameObject("star" + i);
             star.AddComponent<UISprite>();
             star.AddComponent<TweenAlpha>();
-            star.transform.SetParent(prefabGameplay.transform);
+            star.transform.SetParent(scene.gameplay.transform);
             stars.Add(star);
         }
-        Host.Set(prefabGameplay, "star", stars);
-        Host.Get<SpriteRenderer>(prefabGameplay, "deadNote").sprite = new Sprite("dead", new Vector2(270, 486));
-
-        TileScene scene = new TileScene();
-        scene.controller = UnityEngine.Object.Instantiate(root).GetComponent<PSGameplayController>();
-        scene.gameplay = Host.Get<PSGameplay>(scene.controller, "gameplay");
-        scene.controller.OnSet(song);
+        Host.Set(scene.gameplay, "star", stars);
+        controller.OnSet(song);
         return scene;
     }
 
-    static GameObject Note(Type type, int layer)
+    /// <summary>A tile prefab on the tile layer (11), its sprites one tile in size.</summary>
+    public static GameObject Note(Type type)
     {
         GameObject note = Host.CreatePrefab(type.Name, typeof(BoxCollider2D), type);
-        note.layer = layer;
+        note.layer = 11;
         foreach (string part in new[] { "noteBg", "line", "noteTail" })
         {
             try { Host.Get<SpriteRenderer>(note.GetComponent(type), part).sprite = new Sprite(part, new Vector2(270, 486)); }
@@ -64,40 +63,53 @@ public class TileScene
         return note;
     }
 
-    public PSNote NextTile { get { return Host.Get<PSNote>(gameplay, "noteToTouch"); } }
+    public T Get<T>(string field) { return Host.Get<T>(gameplay, field); }
 
-    float CameraY { get { return Host.Get<Camera>(gameplay, "noteCamera").transform.localPosition.y; } }
+    public PSNote NextTile { get { return Get<PSNote>("noteToTouch"); } }
 
-    /// <summary>The screen point over a point of the tile layer, as the note camera shows it.</summary>
+    public List<PSNote> Tiles { get { return Get<LinkedList<PSNote>>("notes").ToList(); } }
+
+    float CameraY { get { return Get<Camera>("noteCamera").transform.localPosition.y; } }
+
+    public float Line { get { return CameraY - Get<UIRoot>("uiRoot").activeHeight / 2f + 486f; } }
+
+    /// <summary>The screen point over a point of the tile layer.</summary>
     public Vector2 ScreenPoint(float x, float y)
     {
         return new Vector2(x + Screen.width / 2f, y - CameraY + Screen.height / 2f);
     }
 
-    /// <summary>A tap on the start tile.</summary>
+    public void Tap(float x, float y)
+    {
+        Host.SetTouches(new Touch(9, ScreenPoint(x, y), TouchPhase.Began));
+        Host.Step();
+        Host.SetTouches(new Touch(9, ScreenPoint(x, y), TouchPhase.Ended));
+        Host.Step();
+    }
+
+    /// <summary>A tap on the start tile, on the touch line.</summary>
     public void TapStart()
     {
-        Host.SetTouches(new Touch(0, new Vector2(-135 + Screen.width / 2f, Screen.height / 2f - 300), TouchPhase.Began));
+        Host.SetTouches(new Touch(0, new Vector2(Screen.width / 2f, Screen.height / 2f - 300), TouchPhase.Began));
         Host.Step();
     }
 
     /// <summary>
-    /// One frame of a player who taps each tile as it reaches the touch line and holds a long tile
-    /// until its top has passed the line.
+    /// One frame of a player who taps each tile as it reaches the touch line and holds a long
+    /// tile until its top has passed the line.
     /// </summary>
     public void PlayFrame()
     {
         List<Touch> touches = new List<Touch>();
-        float line = CameraY - Host.Get<UIRoot>(gameplay, "uiRoot").activeHeight / 2f + 486f;
-        foreach (int id in new List<int>(held.Keys))
+        foreach (int id in held.Keys.ToList())
         {
             PSNote note = held[id];
-            bool done = !(note is PSLongNote) || note.Top <= line + 60;
-            touches.Add(new Touch(id, ScreenPoint(note.transform.localPosition.x, line), done ? TouchPhase.Ended : TouchPhase.Stationary));
+            bool done = !(note is PSLongNote) || note.Top <= Line + 60;
+            touches.Add(new Touch(id, ScreenPoint(note.transform.localPosition.x, Line), done ? TouchPhase.Ended : TouchPhase.Stationary));
             if (done) held.Remove(id);
         }
         PSNote next = NextTile;
-        if (next != null && !next.Touched && next.Bottom <= line + 20)
+        if (next != null && !next.Touched && next.Bottom <= Line + 20)
         {
             int finger = held.ContainsKey(1) ? 2 : 1;
             touches.Add(new Touch(finger, ScreenPoint(next.transform.localPosition.x, next.Bottom + 40), TouchPhase.Began));
@@ -107,12 +119,8 @@ public class TileScene
         Host.Step();
     }
 
-    /// <summary>Plays until the song has ended and another scene is open, or the time runs out.</summary>
-    public void PlayToEnd(float maxSeconds = 120)
+    public void PlayUntil(Func<bool> done, float maxSeconds = 60)
     {
-        for (float t = 0; t < maxSeconds && SceneManager.Instance.CurrentScene == null; t += 1 / 60f)
-        {
-            PlayFrame();
-        }
+        for (float t = 0; t < maxSeconds && !done(); t += 1 / 60f) PlayFrame();
     }
 }

@@ -13,6 +13,8 @@ namespace Game.Tests
 {
     public class TileModeTests
     {
+        [DllImport("AudioPlugin")]
+        static extern bool music_isPlaying();
         [DllImport("brasanix")]
         static extern bool brasanix_playAudio(int id, float volume);
 
@@ -37,9 +39,9 @@ namespace Game.Tests
             Assert.All(s.Tiles, n => Assert.Contains(n.transform.localPosition.x, new[] { -405f, -135f, 135f, 405f }));
 
             s.TapStart();
-            Assert.False(TileScene.music_isPlaying());
-            s.PlayUntil(TileScene.music_isPlaying, 0.5f);
-            Assert.True(TileScene.music_isPlaying());
+            Assert.False(music_isPlaying());
+            s.PlayUntil(music_isPlaying, 0.5f);
+            Assert.True(music_isPlaying());
 
             // A star and the background effect every third of the song's 45 notes.
             s.PlayUntil(() => s.Get<int>("nTiles") == 14);
@@ -57,7 +59,7 @@ namespace Game.Tests
             Assert.Equal(3, s.gameplay.nStars);
             // 42 short tiles score 1 each; the long ones, held through, 3, 3 and 6.
             Assert.Equal(54, s.gameplay.score);
-            Assert.False(TileScene.music_isPlaying());
+            Assert.False(music_isPlaying());
         }
 
         [Fact]
@@ -77,7 +79,7 @@ namespace Game.Tests
             PSNote missed = s.NextTile;
             Host.Run(1);
             Assert.True(s.Get<bool>("dead"));
-            Assert.False(TileScene.music_isPlaying());
+            Assert.False(music_isPlaying());
             Host.Run(2.5f);
             Assert.Equal(ProjectConstants.Scenes.PSContinuePopup, SceneManager.Instance.CurrentScene);
             Assert.Equal(1, Static.countPSContinuePopup);
@@ -89,7 +91,7 @@ namespace Game.Tests
             s.gameplay.Continue();
             s.Tap(missed.transform.localPosition.x, missed.Bottom + 40);
             Assert.False(s.Get<bool>("dead"));
-            Assert.True(TileScene.music_isPlaying());
+            Assert.True(music_isPlaying());
             Assert.Equal(1, s.gameplay.score);
         }
 
@@ -104,7 +106,7 @@ namespace Game.Tests
             float lane = next.transform.localPosition.x == -405 ? 135 : -405;
             s.Tap(lane, next.Bottom + 40);
             Assert.True(s.Get<bool>("dead"));
-            Assert.False(TileScene.music_isPlaying());
+            Assert.False(music_isPlaying());
             SpriteRenderer mark = s.Get<SpriteRenderer>("deadNote");
             Assert.Equal(lane, mark.transform.localPosition.x);
             Host.Run(3);
@@ -151,8 +153,8 @@ namespace Game.Tests
             Assert.Equal(8, s.Get<PSSong>("song").notes.Length);
             Assert.NotEmpty(s.Tiles);
             s.TapStart();
-            s.PlayUntil(TileScene.music_isPlaying, 1);
-            Assert.True(TileScene.music_isPlaying());
+            s.PlayUntil(music_isPlaying, 1);
+            Assert.True(music_isPlaying());
         }
 
         [Fact]

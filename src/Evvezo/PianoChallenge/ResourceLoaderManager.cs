@@ -16,13 +16,8 @@ namespace Evvezo.PianoChallenge
 			AvNetworkManager network = SingletonMono<AvNetworkManager>.Instance;
 			http.GetByteArrayAsync(url).ContinueWith(task => network.RunOnMainThread(() =>
 			{
-				Texture2D texture = null;
-				if (task.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
-				{
-					texture = new Texture2D(2, 2);
-					texture.LoadImage(task.Result);
-				}
-				callback(texture);
+				Texture2D texture = new Texture2D(2, 2);
+				callback(task.IsCompletedSuccessfully && texture.LoadImage(task.Result) ? texture : null);
 			}));
 		}
 	}
