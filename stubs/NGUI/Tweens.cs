@@ -4,7 +4,7 @@ using UnityEngine;
 public abstract class UITweener : MonoBehaviour
 {
     public float duration = 1f;
-    public float tweenFactor;
+    float tweenFactor;
     int direction = 1;
 
     public void PlayForward() { Play(true); }

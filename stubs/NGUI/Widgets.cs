@@ -19,7 +19,6 @@ public class UILabel : UIWidget
 
 public class UISprite : UIWidget
 {
-    public string spriteName;
 }
 
 public class UI2DSprite : UIWidget

@@ -42,7 +42,6 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length;
     }
 
     public static class Resources

@@ -27,7 +27,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 960;
 
         /// <summary>Orthographic: the screen centre maps to the camera's position, one screen height to twice the size.</summary>
@@ -47,7 +46,7 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 offset;
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
 
         internal override bool Overlaps(Vector2 min, Vector2 max)
         {

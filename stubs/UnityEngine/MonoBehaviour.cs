@@ -23,8 +23,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return enabledValue && gameObject.activeInHierarchy; } }
-
         internal void ResetLifecycle() { awoken = started = live = false; }
 
         internal void Wake()
@@ -99,8 +97,6 @@ namespace UnityEngine
                 if (co.owner == this && co.Root == routine) co.done = true;
         }
 
-        public void StopAllCoroutines() { Host.StopCoroutines(this); }
-
         public void Invoke(string methodName, float time)
         {
             Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Host.clock + time, repeat = -1 });
@@ -111,13 +107,6 @@ namespace UnityEngine
             Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Host.clock + time, repeat = repeatRate });
         }
 
-        public void CancelInvoke() { Host.invokes.RemoveAll(i => i.owner == this); }
-
-        public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-
-        public bool IsInvoking(string methodName) { return Host.invokes.Exists(i => i.owner == this && i.method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }

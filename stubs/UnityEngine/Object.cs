@@ -67,13 +67,12 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(src.objName) { layer = src.layer, tag = src.tag };
+            var go = new GameObject(src.objName) { layer = src.layer };
             go.activeSelfValue = src.activeSelfValue;
             map[src] = go;
             map[src.transform] = go.transform;
             go.transform.localPosition = src.transform.localPosition;
             go.transform.localScale = src.transform.localScale;
-            go.transform.localRotation = src.transform.localRotation;
             foreach (var comp in src.components)
             {
                 if (comp is Transform) continue;
@@ -113,12 +112,6 @@ namespace UnityEngine
         {
             if (obj is null) return;
             Host.pendingDestroy.Add(obj);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            if (t <= 0) Destroy(obj);
-            else Host.delayedDestroy.Add(new KeyValuePair<double, Object>(Host.clock + t, obj));
         }
 
         public static void DestroyImmediate(Object obj)

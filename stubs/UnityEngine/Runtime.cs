@@ -10,9 +10,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime, smoothDeltaTime, unscaledDeltaTime, time, unscaledTime, realtimeSinceStartup;
-        public static float timeScale = 1;
-        public static int frameCount;
+        public static float deltaTime, smoothDeltaTime, time, realtimeSinceStartup;
     }
 
     public static class Debug
@@ -21,7 +19,6 @@ namespace UnityEngine
         public static void Log(object message) { Write("Log", message); }
         public static void LogWarning(object message) { Write("Warning", message); }
         public static void LogError(object message) { Write("Error", message); }
-        public static void LogException(Exception e) { Write("Exception", e); }
 
         static void Write(string kind, object message)
         {
@@ -70,8 +67,6 @@ namespace UnityEngine
             Data.strings.Remove(key);
         }
 
-        public static void DeleteAll() { store = new Store(); }
-
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -79,12 +74,9 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
-
     public static class Application
     {
         public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PianoGame");
-        public static RuntimePlatform platform = RuntimePlatform.Android;
         public static readonly List<string> openedUrls = new List<string>();
         public static void OpenURL(string url) { openedUrls.Add(url); }
     }
@@ -96,7 +88,7 @@ namespace UnityEngine
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
 
     public struct Touch
     {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Transform with a parent chain, translation and scale (rotation is only stored).
+// Stand-in for the Unity engine: Transform with a parent chain, translation and scale.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,7 +10,6 @@ namespace UnityEngine
 
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Quaternion localRotation = Quaternion.identity;
 
         public Transform parent
         {
@@ -40,8 +39,6 @@ namespace UnityEngine
             get { return parentValue is null ? localPosition : parentValue.TransformPoint(localPosition); }
             set { localPosition = parentValue is null ? value : parentValue.InverseTransformPoint(value); }
         }
-
-        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
 
         public Vector3 lossyScale
         {
