@@ -19,7 +19,7 @@ namespace UnityEngine
                 if (enabledValue == value) return;
                 enabledValue = value;
                 if (!awoken || destroyed || !gameObject.activeInHierarchy || gameObject.IsAsset) return;
-                if (value) Wake(); else Sleep();
+                if (value) Wake(); else Sleep(false);
             }
         }
 
@@ -41,12 +41,13 @@ namespace UnityEngine
             }
         }
 
-        internal void Sleep()
+        /// <summary>OnDisable; coroutines stop only when the object goes inactive, as in Unity.</summary>
+        internal void Sleep(bool stopCoroutines = true)
         {
+            if (stopCoroutines) Host.StopCoroutines(this);
             if (!live) return;
             live = false;
             SendMessageNow("OnDisable");
-            Host.StopCoroutines(this);
         }
 
         internal virtual void SendMessageNow(string method, params object[] args) { }
