@@ -91,13 +91,15 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        public Component AddComponent(Type type)
+        public Component AddComponent(Type type) { return AddComponent(type, 0); }
+
+        Component AddComponent(Type type, int depth)
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
             Host.Register(c);
-            Wire(c, 0);
+            Wire(c, depth);
             if (c is Behaviour b && activeInHierarchy && !IsAsset) b.Wake();
             return c;
         }
@@ -129,16 +131,7 @@ namespace UnityEngine
                         if (held is null)
                         {
                             GameObject child = c.gameObject.NewChild(f.Name);
-                            held = ft == typeof(Transform) ? child.transform : child.GetComponent(ft);
-                            if (held is null)
-                            {
-                                held = (Component)Activator.CreateInstance(ft, true);
-                                held.gameObject = child;
-                                child.components.Add(held);
-                                Host.Register(held);
-                                Wire(held, depth + 1);
-                                if (held is Behaviour b && child.activeInHierarchy && !child.IsAsset) b.Wake();
-                            }
+                            held = ft == typeof(Transform) ? child.transform : child.AddComponent(ft, depth + 1);
                         }
                         f.SetValue(c, held);
                     }
