@@ -58,22 +58,41 @@ void synth_programChange(short channel, short param) { s_program[channel & 15] =
 void synth_setGain(float gain) { s_gain = gain; }
 float synth_getGain(void) { return s_gain; }
 
-/* ---- note analysis: a note at each rise in frame energy ---- */
+/* ---- note analysis: a note at each rise in frame energy ----
+ * note_analyze reads the file and returns; each note_analysisProgress call then analyses the next
+ * slice of frames, as the device's plugin goes on in the background while the game polls. */
 #define FRAME 1024
+#define SLICE 16
 static float a_progress;
+static struct {
+    unsigned char *buf;
+    const unsigned char *data;
+    unsigned channels, bits, rate;
+    long step, samples, frames, frame, count;
+    long *onset;
+    double prev;
+    int rising;
+    char *out;
+} a;
 
 static unsigned rd16(const unsigned char *p) { return p[0] | p[1] << 8; }
 static unsigned rd32(const unsigned char *p) { return rd16(p) | (unsigned)rd16(p + 2) << 16; }
 static long ms_round(double v) { return (long)(v + 0.5); }
 
-static int cmp_long(const void *a, const void *b)
+static int cmp_long(const void *x, const void *y)
 {
-    long x = *(const long *)a, y = *(const long *)b;
-    return (x > y) - (x < y);
+    long l = *(const long *)x, r = *(const long *)y;
+    return (l > r) - (l < r);
 }
 
-/* Reads a PCM WAV (8/16-bit, mono/stereo) and writes "bpm" then "timeMs durationMs" lines. */
-static int analyze(const char *in, const char *out)
+static void analysis_end(void)
+{
+    free(a.buf); free(a.onset); free(a.out);
+    memset(&a, 0, sizeof a);
+}
+
+/* Reads a PCM WAV (8/16-bit, mono/stereo) into the analysis state. */
+static int analysis_begin(const char *in, const char *out)
 {
     FILE *f = fopen(in, "rb");
     if (!f) return 0;
@@ -100,31 +119,43 @@ static int analyze(const char *in, const char *out)
     }
     if (!data || channels < 1 || channels > 2 || rate == 0 || (bits != 8 && bits != 16)) { free(buf); return 0; }
 
-    long step = channels * (bits / 8), samples = dataLen / step;
-    long frames = (samples + FRAME - 1) / FRAME, count = 0;
-    long *onset = malloc(sizeof(long) * (frames + 1)), *gaps = malloc(sizeof(long) * (frames + 1));
-    double prev = 0;
-    int rising = 0;
-    for (long i = 0; i < frames; i++) {
+    a.buf = buf; a.data = data; a.channels = channels; a.bits = bits; a.rate = rate;
+    a.step = channels * (bits / 8);
+    a.samples = dataLen / a.step;
+    a.frames = (a.samples + FRAME - 1) / FRAME;
+    a.onset = malloc(sizeof(long) * (a.frames + 1));
+    a.out = strdup(out);
+    return 1;
+}
+
+/* Analyses the next slice of frames. */
+static void analysis_slice(void)
+{
+    for (long end = a.frame + SLICE; a.frame < a.frames && a.frame < end; a.frame++) {
         double e = 0;
         long n = 0;
-        for (long s = i * FRAME; s < samples && s < (i + 1) * FRAME; s++, n++) {
-            const unsigned char *p = data + s * step;
+        for (long s = a.frame * FRAME; s < a.samples && s < (a.frame + 1) * FRAME; s++, n++) {
+            const unsigned char *p = a.data + s * a.step;
             double v = 0;
-            for (unsigned c = 0; c < channels; c++)
-                v += bits == 16 ? (short)rd16(p + 2 * c) / 32768.0 : (p[c] - 128) / 128.0;
-            v /= channels;
+            for (unsigned c = 0; c < a.channels; c++)
+                v += a.bits == 16 ? (short)rd16(p + 2 * c) / 32768.0 : (p[c] - 128) / 128.0;
+            v /= a.channels;
             e += v * v;
         }
         e /= n;
         /* A run of rising frames counts as one rise; the note starts at its first frame. */
-        int rise = e > 1e-4 && e > 1.5 * prev;
-        if (rise && !rising) onset[count++] = ms_round(i * FRAME * 1000.0 / rate);
-        rising = rise;
-        prev = e;
-        a_progress = (float)(i + 1) / frames;
+        int rise = e > 1e-4 && e > 1.5 * a.prev;
+        if (rise && !a.rising) a.onset[a.count++] = ms_round(a.frame * FRAME * 1000.0 / a.rate);
+        a.rising = rise;
+        a.prev = e;
     }
-    long total = ms_round(samples * 1000.0 / rate);
+}
+
+/* Writes "bpm" then "timeMs durationMs" lines. */
+static int analysis_write(void)
+{
+    long count = a.count, *onset = a.onset, *gaps = malloc(sizeof(long) * (count + 1));
+    long total = ms_round(a.samples * 1000.0 / a.rate);
     for (long i = 1; i < count; i++) gaps[i - 1] = onset[i] - onset[i - 1];
     long bpm100 = 12000;
     if (count >= 2) {
@@ -133,22 +164,33 @@ static int analyze(const char *in, const char *out)
         double median = m & 1 ? gaps[m / 2] : (gaps[m / 2 - 1] + gaps[m / 2]) / 2.0;
         bpm100 = ms_round(6000000.0 / median);
     }
-    FILE *o = fopen(out, "w");
-    if (o) {
-        /* Written with integers only, so the C locale's decimal point never matters. */
-        fprintf(o, "%ld.%02ld\n", bpm100 / 100, bpm100 % 100);
-        for (long i = 0; i < count; i++)
-            fprintf(o, "%ld %ld\n", onset[i], (i + 1 < count ? onset[i + 1] : total) - onset[i]);
-        fclose(o);
-    }
-    free(onset); free(gaps); free(buf);
-    return o != NULL;
+    free(gaps);
+    FILE *o = fopen(a.out, "w");
+    if (!o) return 0;
+    /* Written with integers only, so the C locale's decimal point never matters. */
+    fprintf(o, "%ld.%02ld\n", bpm100 / 100, bpm100 % 100);
+    for (long i = 0; i < count; i++)
+        fprintf(o, "%ld %ld\n", onset[i], (i + 1 < count ? onset[i + 1] : total) - onset[i]);
+    fclose(o);
+    return 1;
 }
 
 void note_analyze(const char *fileIn, const char *fileOut)
 {
-    a_progress = 0;
-    a_progress = analyze(fileIn, fileOut) ? 2.0f : -1.0f;
+    analysis_end();
+    a_progress = analysis_begin(fileIn, fileOut) ? 0.0f : -1.0f;
 }
 
-float note_analysisProgress(void) { return a_progress; }
+/* 0..1 while the frames are analysed, then above 1 once the file is written, below 0 on failure. */
+float note_analysisProgress(void)
+{
+    if (!a.buf) return a_progress;
+    if (a.frame < a.frames) {
+        analysis_slice();
+        a_progress = (float)a.frame / a.frames;
+    } else {
+        a_progress = analysis_write() ? 2.0f : -1.0f;
+        analysis_end();
+    }
+    return a_progress;
+}

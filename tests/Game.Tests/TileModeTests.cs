@@ -46,10 +46,12 @@ namespace Game.Tests
             // A star and the background effect every third of the song's 45 notes.
             s.PlayUntil(() => s.Get<int>("nTiles") == 14);
             Assert.Equal(0, s.gameplay.nStars);
+            ParticleSystem bubbles = s.Get<ParticleSystem>("particleBubble");
+            Assert.False(bubbles.isPlaying);
             s.PlayUntil(() => s.Get<int>("nTiles") == 15);
             Assert.Equal(1, s.gameplay.nStars);
             Assert.True(s.Get<System.Collections.Generic.List<GameObject>>("star")[0].activeSelf);
-            Assert.True(s.Get<ParticleSystem>("particleBubble").gameObject.activeSelf);
+            Assert.True(bubbles.isPlaying && bubbles.maxParticles == 30);
             // A tile scores on release: the 15th, a long one, is still held.
             Assert.Equal(14, s.gameplay.score);
 
@@ -145,8 +147,13 @@ namespace Game.Tests
         {
             string wav = Path.Combine(Application.persistentDataPath, "beats.wav");
             WriteBeats(wav, 8);
-            Assert.Null(Import(new LocalSong { title = "My beats", path = wav }));
+            var shown = new System.Collections.Generic.List<(string, float, int)>();
+            Assert.Null(Import(new LocalSong { title = "My beats", path = wav }, shown));
             Assert.Equal("My beats", PSSongManager.Instance.Songs.Single().title);
+            // The bar and the percent move over several frames, and the song comes after 100%.
+            Assert.Contains(shown, f => f.Item1 != "0%" && f.Item1 != "100%" && f.Item2 > 0 && f.Item2 < 1);
+            Assert.Equal(("100%", 1f, 0), shown.Last());
+            Assert.All(shown, f => Assert.Equal(0, f.Item3));
 
             TileScene s = TileScene.Open(new PSSongInfo { title = "My beats", imported = true, MusicFile = wav });
             Host.Step();
@@ -167,12 +174,17 @@ namespace Game.Tests
         }
 
         /// <summary>Runs the loader in an open scene; null once it has closed that scene.</summary>
-        static PSLoader Import(LocalSong song)
+        static PSLoader Import(LocalSong song, System.Collections.Generic.List<(string, float, int)> shown = null)
         {
             SceneManager.Instance.OpenScene(ProjectConstants.Scenes.HomeUI, null, false);
             PSLoader loader = new GameObject("PSLoader").AddComponent<PSLoader>();
             loader.OnSet(song);
-            Host.Run(0.1f);
+            for (int i = 0; i < 30 && SceneManager.Instance.CurrentScene != null; i++)
+            {
+                // What the open scene shows at each frame: the percent, the bar and the songs added.
+                shown?.Add((Host.Get<UILabel>(loader, "percentText").text, Host.Get<UIProgressBar>(loader, "progress").value, PSSongManager.Instance.Songs.Count));
+                Host.Step();
+            }
             return SceneManager.Instance.CurrentScene == null ? null : loader;
         }
 
