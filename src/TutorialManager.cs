@@ -114,7 +114,7 @@ public class TutorialManager : MonoBehaviour
 
 	public void StopBoostTutorial()
 	{
-		this.boostTutorial = false;
+		this.boostTutorial = true;
 		this.showBoostTutorial = false;
 		this.objHand.SetActive(false);
 		PlayerPrefs.SetInt("boostTutorial", 1);

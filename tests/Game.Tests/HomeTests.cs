@@ -190,6 +190,11 @@ public class HomeTests
         c.TryBoostHeart();
         Assert.False(t.showBoostTutorial);
         Assert.Equal(videos, Videos);
+        // Stopped, the hint and its free boost do not come back when the screen reopens.
+        t.gameObject.SetActive(false);
+        t.gameObject.SetActive(true);
+        Assert.False(t.showBoostTutorial);
+        Assert.Equal(0, PlayerPrefs.GetInt("keyNumberBoost"));
 
         Home(0, () => PlayerPrefs.SetString("HelloStar_lastTime", DateTime.Now.AddHours(-M.comebackHours - 1).Ticks.ToString()));
         Host.Run(1.1f);
@@ -201,17 +206,12 @@ public class HomeTests
     public void ThemesInstrumentsTabsSlidesAndShine()
     {
         Host.Reset();
+        Sprite tile1 = new Sprite("tile1", new Vector2(8, 8)), tile2 = new Sprite("tile2", new Vector2(8, 8));
+        Resources.Register("ImageBackground/character/1", tile1);
+        Resources.Register("ImageBackground/character/2", tile2);
         var tm = ThemeManager.Instance;
         Host.Step();
         Assert.NotNull(tm.sprDot);
-        int got = -1;
-        tm.OnThemeChange += i => got = i;
-        tm.ChangeTheme(7);
-        Assert.Equal(7, got);
-        Assert.Equal(7, PlayerPrefs.GetInt("indexBackGroundGamePlay"));
-        tm.ShowThemeDemo(2);
-        Assert.Equal(2, got);
-        Assert.Equal(7, PlayerPrefs.GetInt("indexBackGroundGamePlay"));
 
         var themes = new[] { Add<ThemeItemView>(null, "T1"), Add<ThemeItemView>(null, "T2") };
         themes[0].themeIndex = 1;
@@ -226,10 +226,14 @@ public class HomeTests
         inst[0].isThisInstrumentUnlock = true;
         ui.gameObject.SetActive(true);
         Host.Step();
+        // Unlocked: applied, saved and shown in the demo; locked: only previewed.
+        SpriteRenderer demo = F<SpriteRenderer>(ui, "demoSimpleNote");
         themes[0].OnClickItem();
         Assert.True(themes[0].border.enabled && !themes[1].border.enabled);
+        Assert.True(demo.sprite == tile1 && tm.sprNoteSimple == tile1 && F<SpriteRenderer>(ui, "demoLongNote").sprite == tm.sprLongNote);
+        Assert.Equal(1, PlayerPrefs.GetInt("indexBackGroundGamePlay"));
         themes[1].OnClickItem();
-        Assert.Equal(2, got);
+        Assert.Same(tile2, demo.sprite);
         Assert.Equal(1, PlayerPrefs.GetInt("indexBackGroundGamePlay"));
         inst[0].OnClickItem();
         Assert.True(inst[0].border.enabled && !inst[1].border.enabled);
@@ -238,6 +242,10 @@ public class HomeTests
         Assert.Equal("Select your styles (1/2)", Text(im, "lbInstrumentName"));
         ui.SelectCategory(0);
         Assert.Equal("Select your styles (1/2)", Text(tm, "lbThemeName"));
+        // Closed, the styles screen no longer listens: nothing applies or saves a theme.
+        ui.gameObject.SetActive(false);
+        tm.ChangeTheme(2);
+        Assert.Equal(1, PlayerPrefs.GetInt("indexBackGroundGamePlay"));
 
         var slide = new GameObject("Slide");
         slide.SetActive(false);
@@ -264,7 +272,7 @@ public class HomeTests
         InstalledApps.Packages.Clear();
         PlayerPrefs.SetInt("DayUserLogin", 5);
         var x = Add<CrossExitManager>(null, "Exit");
-        var list = CrossManager.Instance.listCross;
+        var list = new List<CrossDataModel>(CrossManager.Instance.listCross);
         Assert.True(On(x, "ObjCrossExit") && On(x, "ObjCrossExit2"));
         Assert.Equal(list[0].gameName, Text(x, "lbGameName_1"));
         Assert.NotNull(F<UI2DSprite>(x, "imgBanner1").sprite2D);
@@ -279,8 +287,13 @@ public class HomeTests
         Assert.Equal(list[0].RubyReward, Gems);
 
         Action reopen = () => { x.gameObject.SetActive(false); x.gameObject.SetActive(true); };
+        // The installed game is promoted no more: a second tap and return pays nothing.
         reopen();
         Assert.Equal(list[1].gameName, Text(x, "lbGameName_1"));
+        Assert.False(On(x, "ObjCrossExit2"));
+        x.CrossExitClick1();
+        Host.Focus(true);
+        Assert.Equal(list[0].RubyReward, Gems);
         PlayerPrefs.SetInt("DayUserLogin", 1);
         reopen();
         Assert.False(On(x, "ObjCrossExit"));

@@ -163,6 +163,19 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void ThemeRewardShowsTheThemesPicture()
+	{
+		Fresh();
+		Prefab<LevelUpRewardPopUp>(ProjectConstants.Scenes.LevelUpRewardPopUp);
+		LevelUpProgress.Instance.OnLevelUp(21);
+		SceneManager.Instance.OpenPopup(ProjectConstants.Scenes.LevelUpRewardPopUp, new List<SongDataModel>());
+		var reward = Top<LevelUpRewardPopUp>();
+		Assert.Equal("New theme unlocked!", Host.Get<UILabel>(reward, "lbTitle").text);
+		Assert.NotNull(Host.Get<UI2DSprite>(reward, "sprTheme").sprite2D);
+		Assert.Equal("Theme", Static.showStyles);
+	}
+
+	[Fact]
 	public void LevelBarFollowsExpAndMessages()
 	{
 		var profile = Fresh();

@@ -35,6 +35,7 @@ namespace Evvezo.PianoChallenge
         public void AddPackageInstalled(string package)
         {
             AddToList(KeyInstalled, package);
+            listCross.RemoveAll(c => c.packageName == package);
         }
 
         private List<string> LoadList(string key)
