@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Evvezo.PianoChallenge;
 using LanteDor.Multiplayer;
 using Newtonsoft.Json.Linq;
 
@@ -34,14 +35,16 @@ public class AvClient
 
 	public void Connect(string host, int gamePort, int chatPort)
 	{
-		GameClient = Open(host, gamePort);
-		ChatClient = Open(host, chatPort);
+		// The server closing the game connection ends the battle with the disconnect dialog.
+		GameClient = Open(host, gamePort, () => runOnMainThread(() => BattleManager.Instance.OnDisconnected()));
+		ChatClient = Open(host, chatPort, null);
 	}
 
-	Connection Open(string host, int port)
+	Connection Open(string host, int port, Action closed)
 	{
 		Connection connection = new Connection();
 		connection.Received += OnReceived;
+		connection.Closed += closed;
 		connection.Connect(host, port);
 		return connection;
 	}

@@ -26,7 +26,10 @@ public class AvNetworkManager : SingletonMono<AvNetworkManager>
 	AvClient client;
 	readonly ConcurrentQueue<Action> mainThread = new ConcurrentQueue<Action>();
 
-	/// <summary>The session id the game server gave this player; the players' sid fields are compared with it.</summary>
+	/// <summary>
+	/// The session id the game server gave this player, taken from the room: the sid of the room's
+	/// player whose user_id is this player's. The players' sid fields are compared with it.
+	/// </summary>
 	public string SID { get; set; }
 
 	public RoomServerData Room { get; private set; }
@@ -58,6 +61,11 @@ public class AvNetworkManager : SingletonMono<AvNetworkManager>
 	void OnRoomJoinStatus(Message message)
 	{
 		Room = ((M_S_Join_Room_Status)message.data).room;
+		string userId = null, userName = null;
+		BattleManager.Instance.GetUserInfo(ref userId, ref userName);
+		ServerPlayerView me = Room.list_player_view == null ? null : Room.list_player_view.Find(p => p.user_id == userId);
+		if (me != null)
+			SID = me.sid;
 	}
 
 	/// <summary>Safe from any thread: the action runs in the next Update.</summary>

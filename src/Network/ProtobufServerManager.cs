@@ -3,6 +3,7 @@ using System.IO;
 using System.Net.Sockets;
 using System.Threading;
 using ProtoBuf;
+using Evvezo.PianoChallenge;
 using Evvezo.server.protobuf.PC.Dataclass;
 
 /// <summary>
@@ -37,7 +38,11 @@ public class ProtobufServerManager : SingletonMono<ProtobufServerManager>
 			}
 			catch (IOException) { }
 			catch (ObjectDisposedException) { }
+			// Closed by the server, not by DisconnectToServer: the battle ends with the disconnect dialog.
+			bool dropped = connected;
 			connected = false;
+			if (dropped)
+				network.RunOnMainThread(() => BattleManager.Instance.OnDisconnected());
 		}) { IsBackground = true }.Start();
 	}
 

@@ -17,6 +17,9 @@ namespace LanteDor.Multiplayer
         /// <summary>Each line the server sends, raised on the connection's reading thread.</summary>
         public event Action<string> Received;
 
+        /// <summary>Raised on the reading thread when the server closes the connection; not after Disconnect.</summary>
+        public event Action Closed;
+
         public bool Connected { get { return connected; } }
 
         public void Connect(string host, int port)
@@ -37,7 +40,10 @@ namespace LanteDor.Multiplayer
                 }
                 catch (IOException) { }
                 catch (ObjectDisposedException) { }
+                bool dropped = connected;
                 connected = false;
+                if (dropped)
+                    Closed?.Invoke();
             }) { IsBackground = true }.Start();
         }
 

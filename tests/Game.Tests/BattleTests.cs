@@ -157,11 +157,17 @@ public class BattleTests
 			Assert.Equal(GroupHomeSceneType.BattleHome, scenes.CurrentData);
 		}
 		Assert.Equal(new[] { "https://itunes.apple.com/app/id0000000000" }, Application.openedUrls);
-		battle.OnDisconnected();
-		Assert.Equal("You have been disconnected.", Box.message);
-		Box.OnYesButtonClicked();
-		Assert.Equal(Scenes.HomeUI, scenes.CurrentScene);
-
+		// The server closing the game connection, or the protobuf one, opens the disconnect dialog.
+		Action<Peer> serverCloses = peer =>
+		{
+			peer.Stream.Dispose();
+			Until(() => scenes.CurrentScene == Scenes.MessageDialog);
+			Assert.Equal("You have been disconnected.", Box.message);
+			Box.OnYesButtonClicked();
+			Assert.Equal((Scenes.HomeUI, (object)GroupHomeSceneType.BattleHome), (scenes.CurrentScene, scenes.CurrentData));
+		};
+		// Leaving closes the connections and opens no dialog.
+		Action left = () => { Thread.Sleep(50); Host.Step(); Assert.Equal(Scenes.HomeUI, scenes.CurrentScene); };
 		using (var game = new Peer())
 		using (var chat = new Peer())
 		{
@@ -170,6 +176,13 @@ public class BattleTests
 			battle.Leave();
 			Assert.True(game.Closed && chat.Closed);
 			Assert.False(net.IsConnecting);
+			left();
+		}
+		using (var game = new Peer())
+		using (var chat = new Peer())
+		{
+			Connect(game, chat);
+			serverCloses(game);
 		}
 		using (var proto = new Peer())
 		{
@@ -180,6 +193,13 @@ public class BattleTests
 			battle.Leave();
 			Assert.True(proto.Closed);
 			Assert.False(net.IsConnecting);
+			left();
+		}
+		using (var proto = new Peer())
+		{
+			AvNetworkManager.Instance.settings.protobufPort = proto.Port;
+			AvNetworkManager.Instance.Connect();
+			serverCloses(proto);
 		}
 
 		JoinRoom(Player("me", 9, 0), Player("a", 5), Player("b", 3, 2));
@@ -290,8 +310,18 @@ public class BattleTests
 	[Fact]
 	public void PlayerPanelsShowTheRoom()
 	{
-		AvNetworkManager.Instance.SID = "me";
-		JoinRoom(Player("a", 50), Player("me", 30), Player("b", 50));
+		// The server's room: the local player (user id from the name "me") is known by its user_id.
+		PlayerPrefs.SetString("name_online", "me");
+		using (var game = new Peer())
+		using (var chat = new Peer())
+		{
+			var net = Connect(game, chat);
+			game.Write("{'type':7,'room_id':'R','room':{'room_id':'R','list_player_view':[{'sid':'s1','user_id':'UserId_a','user_name':'a','score':50,'game_status':1}," +
+				"{'sid':'s2','user_id':'UserId_me','user_name':'me','score':30,'battleRating':5},{'sid':'s3','user_id':'UserId_b','user_name':'b','score':50,'game_status':1}]}}");
+			Until(() => net.Room != null);
+			net.Client().MakeDisconnect();
+		}
+		Assert.Equal("s2", AvNetworkManager.Instance.SID);
 		var panel = new GameObject("panel").AddComponent<PlayerInGameController>();
 		var items = Enumerable.Range(0, 4).Select(i => new GameObject("item" + i).AddComponent<PlayerItemViewInGame>()).ToList();
 		items.ForEach(i => i.gameObject.SetActive(false));
@@ -310,7 +340,8 @@ public class BattleTests
 		Host.Set(view, "defaultAvatar_me", mine);
 		Host.Set(view, "defaultAvatar", theirs);
 		Func<string, bool> on = f => Host.Get<GameObject>(view, f).activeSelf;
-		view.InitUI(Player("me", 0, (int)GameStatus.NOT_READY), true);
+		// The local player's medal follows the profile's rating (0), not the room's (5).
+		view.InitUI(AvNetworkManager.Instance.Room.list_player_view[1], true);
 		Assert.Equal((1f, true, false, false, true), (go.GetComponent<UIWidget>().alpha, on("wait"), on("checkIcon"), on("winMedal"), on("loseMedal")));
 		Assert.Same(mine, Host.Get<UITexture>(view, "avatarSprite").mainTexture);
 
