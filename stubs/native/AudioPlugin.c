@@ -79,10 +79,10 @@ static unsigned rd16(const unsigned char *p) { return p[0] | p[1] << 8; }
 static unsigned rd32(const unsigned char *p) { return rd16(p) | (unsigned)rd16(p + 2) << 16; }
 static long ms_round(double v) { return (long)(v + 0.5); }
 
-static int cmp_long(const void *x, const void *y)
+static int cmp_long(const void *a, const void *b)
 {
-    long l = *(const long *)x, r = *(const long *)y;
-    return (l > r) - (l < r);
+    long x = *(const long *)a, y = *(const long *)b;
+    return (x > y) - (x < y);
 }
 
 static void analysis_end(void)
