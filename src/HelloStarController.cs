@@ -391,7 +391,7 @@ public class HelloStarController : MonoBehaviour {
         var curLevel = SingletonMono<HelloStarManager>.instance.levelChar;
         // Performer unlocks happen only at level 5 and from level 20 on. Level 5 maps to index 1.
         // From 20 the index is (level - 10) / 5, so 20 gives 2, 25 gives 3, and 21 to 24 also give
-        // 2, which is not above the current index, so no popup.
+        // 2, which is not above the highest unlocked index, so no popup.
         if (curLevel < 5 || (curLevel > 5 && curLevel < 20)) {
             return;
         }
@@ -403,9 +403,9 @@ public class HelloStarController : MonoBehaviour {
         else {
             tempChar = (curLevel - 10) / 5;
         }
-        // The index only moves forward. An index past the list is still kept in currentChar but is
-        // neither saved nor shown.
-        if (tempChar > currentChar) {
+        // Only an index above the highest unlocked one is new, whichever performer is selected. An
+        // index past the list is still kept in currentChar but is neither saved nor shown.
+        if (tempChar > maxCurrentChar) {
             currentChar = tempChar;
             if (currentChar < listStickMan.Count) {
                 PlayerPrefs.SetInt(keyCurrentCharIndex, currentChar);

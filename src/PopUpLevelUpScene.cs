@@ -131,7 +131,6 @@ public class PopUpLevelUpScene : SSController
         // With no songs unlocked at the current level, no follow-up popup opens.
         if (listSongdata == null || listSongdata.Count <= 0)
         {
-            SingletonMono<SceneManager>.Instance.CloseScene();
             return;
         }
 

@@ -241,9 +241,9 @@ namespace Brasanix
                 return;
             }
 
-            // The countdown counts in real seconds; when it reaches zero it either starts the
-            // music or, once every tile is spawned, finishes the song.
-            if(waitTime >= 0) {
+            // The countdown counts in real seconds and holds while dead; when it reaches zero it
+            // either starts the music or, once every tile is spawned, finishes the song.
+            if(waitTime >= 0 && !dead) {
                 waitTime -= Time.smoothDeltaTime;
                 if(waitTime <= 0) {
                     if(finished) {
@@ -369,9 +369,10 @@ namespace Brasanix
 
             // reset note pool
             if(notes != null) {
-                // Tiles still live from an earlier song go back to their pool before the list is
-                // cleared.
+                // Tiles still live from an earlier song are hidden and go back to their pool before
+                // the list is cleared.
                 foreach(PSNote note in notes) {
+                    note.gameObject.SetActive(false);
                     if(note.GetType() == typeof(PSLongNote)) {
                         longNotePool.Add((PSLongNote)note);
                     } else {

@@ -81,6 +81,12 @@ public class HomeTests
         var d = F<List<GameObject>>(c, "listDancer");
         var s = c.listStickMan;
         Offers(c.UpgradeCharOnclick, i => 4 + 5 * i, new[] { s[1], d[0], d[1], s[2], s[3] }, i => i == 1 || i == 2 ? "New Rising Star" : "New Accessories");
+        // With an older performer selected, a level of an owned one offers nothing and keeps it.
+        int open = Scenes.OpenScenes.Count;
+        c.SelectNewChar(1);
+        M.levelChar = 25;
+        c.UpgradeCharOnclick();
+        Assert.True(Scenes.OpenScenes.Count == open && c.currentChar == 1 && s[1].activeSelf);
         Gems = 1;
         c.UpgradeCharOnclick();
         Assert.Equal(Sc.PopupNoCoin, Scenes.CurrentScene);

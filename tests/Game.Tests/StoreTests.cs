@@ -160,6 +160,12 @@ public class StoreTests
 		item.OnClick();
 		Assert.Equal(ProjectConstants.Scenes.MainGame, SceneManager.Instance.CurrentScene);
 		Assert.Same(Song("s06"), GameManager.Instance.SessionData.currentLevel.songData);
+
+		// A level that unlocks no song: closing closes the popup alone.
+		Host.Set(profile, "totalExp", 2100);
+		SceneManager.Instance.OpenPopup(ProjectConstants.Scenes.LevelUpPopUp, new List<int> { 7 });
+		Top<PopUpLevelUpScene>().ClosePopUpLevel();
+		Assert.Equal(ProjectConstants.Scenes.MainGame, SceneManager.Instance.CurrentScene);
 	}
 
 	[Fact]

@@ -98,6 +98,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DeathAfterTheLastSpawnHoldsTheFinishUntilTheRevive()
+        {
+            TileScene s = TileScene.Open(TileScene.Bundled);
+            s.TapStart();
+            s.PlayUntil(() => s.Get<bool>("finished"));
+            Host.Run(6);
+            Assert.Equal(ProjectConstants.Scenes.PSContinuePopup, SceneManager.Instance.CurrentScene);
+            s.gameplay.Continue();
+            s.Tap(s.NextTile.transform.localPosition.x, s.NextTile.Bottom + 40);
+            s.PlayUntil(() => SceneManager.Instance.CurrentScene == Result, 8);
+            Assert.Equal(Result, SceneManager.Instance.CurrentScene);
+        }
+
+        [Fact]
         public void TapInAnotherLaneOfTheTilesRowIsAMiss()
         {
             TileScene s = TileScene.Open(TileScene.Bundled);

@@ -146,6 +146,7 @@ namespace Evvezo.PianoChallenge
 			else
 			{
 				dailyEventSent = 0;
+				PlayerPrefs.SetInt(DAILY_BATTLE_EVENT_KEY, 0);
 				lastBattleDate = DateTime.Today;
 				lastDailyBattles = playingWithFriends ? 0 : 1;
 				lastDailyFriendBattles = playingWithFriends ? 1 : 0;

@@ -145,8 +145,7 @@ namespace Evvezo.PianoChallenge
         }
 
         /// <summary>
-        /// Reads resultScene without a null check, unlike OpenGiftOnClick, and destroys this object
-        /// afterwards.
+        /// Asks the result scene, where there is one, to show a new best, then destroys this object.
         /// </summary>
         private IEnumerator HideGift(float delay)
         {
@@ -154,7 +153,10 @@ namespace Evvezo.PianoChallenge
             this._hideGift.enabled = true;
             this._hideGift.PlayForward();
             yield return new WaitForSeconds(0.5f);
-            this.resultScene.TryShowNewBest();
+            if (this.resultScene != null)
+            {
+                this.resultScene.TryShowNewBest();
+            }
             Object.Destroy(base.gameObject);
             yield break;
         }

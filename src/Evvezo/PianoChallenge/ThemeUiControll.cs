@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Evvezo.PianoChallenge
 {
     /// <summary>
-    /// Plays the slide-in animation when enabled and the slide-out animation on any home panel
-    /// change reported by GroupHomeSceneManager.
+    /// Plays the slide-in animation when enabled and, while enabled, the slide-out animation on any
+    /// home panel change reported by GroupHomeSceneManager.
     /// </summary>
     public class ThemeUiControll : MonoBehaviour
     {
@@ -28,6 +28,11 @@ namespace Evvezo.PianoChallenge
             // panel change never fires the hide trigger twice.
             SingletonMono<GroupHomeSceneManager>.Instance.onPanelChange -= new System.Action<GroupHomeSceneType>(OnSceneChange);
             SingletonMono<GroupHomeSceneManager>.Instance.onPanelChange += new System.Action<GroupHomeSceneType>(OnSceneChange);
+        }
+
+        public void OnDisable()
+        {
+            SingletonMono<GroupHomeSceneManager>.Instance.onPanelChange -= new System.Action<GroupHomeSceneType>(OnSceneChange);
         }
 
         private void OnSceneChange(GroupHomeSceneType panel)
