@@ -95,13 +95,8 @@ namespace Game.Tests
             Assert.False(s.Get<bool>("dead"));
             Assert.True(music_isPlaying());
             Assert.Equal(1, s.gameplay.score);
-        }
 
-        [Fact]
-        public void DeathAfterTheLastSpawnHoldsTheFinishUntilTheRevive()
-        {
-            TileScene s = TileScene.Open(TileScene.Bundled);
-            s.TapStart();
+            // A death after the last tile is spawned holds the finish until the revive.
             s.PlayUntil(() => s.Get<bool>("finished"));
             Host.Run(6);
             Assert.Equal(ProjectConstants.Scenes.PSContinuePopup, SceneManager.Instance.CurrentScene);
