@@ -9,7 +9,7 @@ using Xunit;
 using static HomeScene;
 using Sc = Evvezo.PianoChallenge.ProjectConstants.Scenes;
 
-// Issue 5's jobs through the first commit's classes, then their rules.
+// The home screen's jobs as the game joins its classes, then their rules.
 public class HomeTests
 {
     static HelloStarManager M => SingletonMono<HelloStarManager>.instance;
