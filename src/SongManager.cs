@@ -16,11 +16,11 @@ internal class SongManager
 	{
 		get
 		{
-			if (SongManager.instance == null)
+			if (instance == null)
 			{
-				SongManager.instance = new SongManager();
+				instance = new SongManager();
 			}
-			return SongManager.instance;
+			return instance;
 		}
 	}
 
@@ -28,13 +28,13 @@ internal class SongManager
 	{
 		get
 		{
-			return this.totalPremiumTries;
+			return totalPremiumTries;
 		}
 	}
 
 	private SongManager()
 	{
-		this.Load();
+		Load();
 	}
 
 	/// <summary>
@@ -43,7 +43,7 @@ internal class SongManager
 	public int PlayTimesRemaining(SongDataModel song)
 	{
 		int result;
-		if (this.unlockedPremiumSongs.TryGetValue(song.storeID, out result) && result >= 0)
+		if (unlockedPremiumSongs.TryGetValue(song.storeID, out result) && result >= 0)
 		{
 			return result;
 		}
@@ -63,7 +63,7 @@ internal class SongManager
 			AnalyticsHelper.Instance.LogRewardVideoButtonClicked(place, song.storeID);
 			AdHelper.Instance.ShowRewardVideo(RewardType.Custom, delegate
 			{
-				this.UnlockPremiumSong(song, -song.pricePrimary);
+				UnlockPremiumSong(song, -song.pricePrimary);
 				LivesManager.Instance.SetNextPlayFree();
 				Helpers.Callback(onUnlocked);
 			}, null);
@@ -117,11 +117,11 @@ internal class SongManager
 			return;
 		}
 		// Further calls return early while LoadingSong stays true. This method never resets it.
-		if (this.LoadingSong)
+		if (LoadingSong)
 		{
 			return;
 		}
-		this.LoadingSong = true;
+		LoadingSong = true;
 		// Creates a new level only when there is none or it holds a different song, so replaying a
 		// song keeps its level object.
 		if (GameManager.Instance.SessionData.currentLevel == null || GameManager.Instance.SessionData.currentLevel.songData != song)
@@ -165,7 +165,7 @@ internal class SongManager
 
 	public static bool IsBought(SongDataModel song)
 	{
-		return song != null && SongManager.IsBought(song.storeID);
+		return song != null && IsBought(song.storeID);
 	}
 
 	public bool IsFavorite(SongDataModel song)
@@ -190,16 +190,16 @@ internal class SongManager
 	/// </summary>
 	public SongDataModel OnLevelUp(int level)
 	{
-		int num = level - 2;
-		int num2 = GameManager.Instance.GameConfigs.nLevelUpPremiumSongs - 1;
+		int premiumIndex = level - 2;
+		int lastPremiumIndex = GameManager.Instance.GameConfigs.nLevelUpPremiumSongs - 1;
 		List<SongDataModel> listPremiumSongs = GameManager.Instance.StoreData.listPremiumSongs;
-		if (num < 0 || num > num2 || listPremiumSongs == null || num >= listPremiumSongs.Count)
+		if (premiumIndex < 0 || premiumIndex > lastPremiumIndex || listPremiumSongs == null || premiumIndex >= listPremiumSongs.Count)
 		{
 			return null;
 		}
-		SongDataModel songDataModel = listPremiumSongs[num];
-		this.UnlockPremiumSong(songDataModel, GameManager.Instance.GameConfigs.nLevelUpPremiumTries);
-		return songDataModel;
+		SongDataModel premiumSong = listPremiumSongs[premiumIndex];
+		UnlockPremiumSong(premiumSong, GameManager.Instance.GameConfigs.nLevelUpPremiumTries);
+		return premiumSong;
 	}
 
 	/// <summary>
@@ -209,21 +209,21 @@ internal class SongManager
 	/// </summary>
 	public void OnPremiumSongPlayed(SongDataModel song, int crowns)
 	{
-		int num;
-		if (this.unlockedPremiumSongs.TryGetValue(song.storeID, out num))
+		int tries;
+		if (unlockedPremiumSongs.TryGetValue(song.storeID, out tries))
 		{
-			this.totalPremiumTries--;
+			totalPremiumTries--;
 			if (crowns >= GameManager.Instance.GameConfigs.crownsToUnlockPremium)
 			{
 				ProfileHelper.Instance.ListBoughtSongs.Add(song.storeID);
-				this.unlockedPremiumSongs.Remove(song.storeID);
+				unlockedPremiumSongs.Remove(song.storeID);
 			}
 			else
 			{
-				this.unlockedPremiumSongs[song.storeID] = num - 1;
+				unlockedPremiumSongs[song.storeID] = tries - 1;
 			}
 		}
-		this.Save();
+		Save();
 	}
 
 	/// <summary>
@@ -231,15 +231,11 @@ internal class SongManager
 	/// </summary>
 	public static SongDataModel FindSong(string songId, List<SongDataModel> list)
 	{
-		using (List<SongDataModel>.Enumerator enumerator = list.GetEnumerator())
+		foreach (SongDataModel song in list)
 		{
-			while (enumerator.MoveNext())
+			if (song.storeID == songId)
 			{
-				SongDataModel songDataModel = enumerator.Current;
-				if (songDataModel.storeID == songId)
-				{
-					return songDataModel;
-				}
+				return song;
 			}
 		}
 		return null;
@@ -251,65 +247,55 @@ internal class SongManager
 	/// </summary>
 	private void UnlockPremiumSong(SongDataModel song, int nTries)
 	{
-		if (this.unlockedPremiumSongs == null)
+		if (unlockedPremiumSongs == null)
 		{
-			this.unlockedPremiumSongs = new Dictionary<string, int>();
+			unlockedPremiumSongs = new Dictionary<string, int>();
 		}
-		int num;
-		if (this.unlockedPremiumSongs.TryGetValue(song.storeID, out num))
+		int tries;
+		if (unlockedPremiumSongs.TryGetValue(song.storeID, out tries))
 		{
-			this.unlockedPremiumSongs[song.storeID] = num + nTries;
+			unlockedPremiumSongs[song.storeID] = tries + nTries;
 		}
 		else
 		{
-			this.unlockedPremiumSongs.Add(song.storeID, nTries);
+			unlockedPremiumSongs.Add(song.storeID, nTries);
 		}
 		// totalPremiumTries is the sum of the tries granted across all songs.
-		this.totalPremiumTries += nTries;
+		totalPremiumTries += nTries;
 		AdHelper.Instance.SkipNextInterstitialTrigger();
-		this.Save();
+		Save();
 	}
 
 	private void Save()
 	{
-		if (this.unlockedPremiumSongs != null)
+		if (unlockedPremiumSongs != null)
 		{
 			// Stored as space-separated pairs with a trailing space, for example "a 3 b 1 ". Song
 			// IDs must not contain spaces or the pairs misalign.
-			string text = string.Empty;
-			foreach (string text2 in this.unlockedPremiumSongs.Keys)
+			string status = string.Empty;
+			foreach (string songId in unlockedPremiumSongs.Keys)
 			{
-				text = string.Concat(new object[]
-				{
-					text,
-					text2,
-					" ",
-					this.unlockedPremiumSongs[text2],
-					" "
-				});
+				status = status + songId + " " + unlockedPremiumSongs[songId] + " ";
 			}
-			PlayerPrefs.SetString(UNLOCKED_PREMIUM_SONG_STATUS, text);
+			PlayerPrefs.SetString(UNLOCKED_PREMIUM_SONG_STATUS, status);
 		}
 	}
 
 	private void Load()
 	{
-		this.totalPremiumTries = 0;
+		totalPremiumTries = 0;
 		// "a 3 b 1 " splits into 5 parts, the last one empty. The loop needs 2*i+2 parts, so it
 		// reads i=0 and i=1 and stops at i=2, which would need 6. An empty preference yields one
 		// part, so no pairs are read.
-		string[] array = PlayerPrefs.GetString(UNLOCKED_PREMIUM_SONG_STATUS).Split(new char[]
+		string[] parts = PlayerPrefs.GetString(UNLOCKED_PREMIUM_SONG_STATUS).Split(' ');
+		unlockedPremiumSongs = new Dictionary<string, int>();
+		for (int i = 0; parts.Length >= i * 2 + 2; i++)
 		{
-			' '
-		});
-		this.unlockedPremiumSongs = new Dictionary<string, int>();
-		for (int i = 0; array.Length >= i * 2 + 2; i++)
-		{
-			string text = array[i * 2];
+			string songId = parts[i * 2];
 			// A non-numeric count throws, and so does a repeated song ID on Add.
-			int num = int.Parse(array[i * 2 + 1]);
-			this.totalPremiumTries += num;
-			this.unlockedPremiumSongs.Add(text, num);
+			int tries = int.Parse(parts[i * 2 + 1]);
+			totalPremiumTries += tries;
+			unlockedPremiumSongs.Add(songId, tries);
 		}
 	}
 
