@@ -13,19 +13,19 @@ public class ThemeManager : SingletonMono<ThemeManager>
 	private void Start()
 	{
 		// Shares the PlayerPrefs key with ChangeTheme, which writes the chosen index.
-		this.currentTheme = PlayerPrefs.GetInt("indexBackGroundGamePlay", 0);
-		this.GetResourceTheme(this.currentTheme);
-		this.select = Localization.Get("select");
-		this.selected = Localization.Get("selected");
+		currentTheme = PlayerPrefs.GetInt("indexBackGroundGamePlay", 0);
+		GetResourceTheme(currentTheme);
+		select = Localization.Get("select");
+		selected = Localization.Get("selected");
 	}
 
 	public void ChangeTheme(int themeIndex)
 	{
 		// With no subscribers this does nothing at all. The theme is neither applied nor saved.
-		if (this.OnThemeChange != null)
+		if (OnThemeChange != null)
 		{
-			this.GetResourceTheme(themeIndex);
-			this.OnThemeChange(themeIndex);
+			GetResourceTheme(themeIndex);
+			OnThemeChange(themeIndex);
 			PlayerPrefs.SetInt("indexBackGroundGamePlay", themeIndex);
 		}
 	}
@@ -36,104 +36,104 @@ public class ThemeManager : SingletonMono<ThemeManager>
 	/// </summary>
 	public void ShowThemeDemo(int themeIndex)
 	{
-		this.GetResourceTheme(themeIndex);
-		this.OnThemeChange(themeIndex);
+		GetResourceTheme(themeIndex);
+		OnThemeChange(themeIndex);
 	}
 
 	public void GetResourceTheme(int themeIndex)
 	{
-		Sprite sprite = Resources.Load<Sprite>("ImageBackground/LongNote/" + themeIndex);
-		if (sprite != null)
+		Sprite longNote = Resources.Load<Sprite>("ImageBackground/LongNote/" + themeIndex);
+		if (longNote != null)
 		{
-			this.sprLongNote = sprite;
+			sprLongNote = longNote;
 		}
 		else
 		{
-			this.sprLongNote = Resources.Load<Sprite>("ImageBackground/LongNote/0");
+			sprLongNote = Resources.Load<Sprite>("ImageBackground/LongNote/0");
 		}
-		Sprite sprite2 = Resources.Load<Sprite>("ImageBackground/character/" + themeIndex);
-		if (sprite2 != null)
+		Sprite simpleNote = Resources.Load<Sprite>("ImageBackground/character/" + themeIndex);
+		if (simpleNote != null)
 		{
-			this.sprNoteSimple = sprite2;
-		}
-		else
-		{
-			this.sprNoteSimple = Resources.Load<Sprite>("ImageBackground/character/0");
-		}
-		Sprite sprite3 = Resources.Load<Sprite>("ImageBackground/LongNote/Blink/" + themeIndex);
-		if (sprite3 != null)
-		{
-			this.sprBlink = sprite3;
+			sprNoteSimple = simpleNote;
 		}
 		else
 		{
-			this.sprBlink = Resources.Load<Sprite>("ImageBackground/LongNote/Blink/0");
+			sprNoteSimple = Resources.Load<Sprite>("ImageBackground/character/0");
 		}
-		Sprite sprite4 = Resources.Load<Sprite>("ImageBackground/LongNote/BlinkAura/" + themeIndex);
-		if (sprite4 != null)
+		Sprite blink = Resources.Load<Sprite>("ImageBackground/LongNote/Blink/" + themeIndex);
+		if (blink != null)
 		{
-			this.sprBlinkAura = sprite4;
-		}
-		else
-		{
-			this.sprBlinkAura = Resources.Load<Sprite>("ImageBackground/LongNote/BlinkAura/0");
-		}
-		Sprite sprite5 = Resources.Load<Sprite>("ImageBackground/LongNote/Line/" + themeIndex);
-		if (sprite5 != null)
-		{
-			this.sprLine = sprite5;
+			sprBlink = blink;
 		}
 		else
 		{
-			this.sprLine = Resources.Load<Sprite>("ImageBackground/LongNote/Line/0");
+			sprBlink = Resources.Load<Sprite>("ImageBackground/LongNote/Blink/0");
 		}
-		Sprite sprite6 = Resources.Load<Sprite>("ImageBackground/LongNote/Tail/" + themeIndex);
-		if (sprite6 != null)
+		Sprite blinkAura = Resources.Load<Sprite>("ImageBackground/LongNote/BlinkAura/" + themeIndex);
+		if (blinkAura != null)
 		{
-			this.sprTail = sprite6;
-		}
-		else
-		{
-			this.sprTail = Resources.Load<Sprite>("ImageBackground/LongNote/Tail/0");
-		}
-		Sprite sprite7 = Resources.Load<Sprite>("ImageBackground/LongNote/Head/" + themeIndex);
-		if (sprite7 != null)
-		{
-			this.sprHead = sprite7;
+			sprBlinkAura = blinkAura;
 		}
 		else
 		{
-			this.sprHead = Resources.Load<Sprite>("ImageBackground/LongNote/Head/0");
+			sprBlinkAura = Resources.Load<Sprite>("ImageBackground/LongNote/BlinkAura/0");
 		}
-		Sprite sprite8 = Resources.Load<Sprite>("ImageBackground/LongNote/Dot/" + themeIndex);
-		if (sprite8 != null)
+		Sprite line = Resources.Load<Sprite>("ImageBackground/LongNote/Line/" + themeIndex);
+		if (line != null)
 		{
-			this.sprDot = sprite8;
+			sprLine = line;
 		}
 		else
 		{
-			this.sprDot = Resources.Load<Sprite>("ImageBackground/LongNote/Dot/0");
+			sprLine = Resources.Load<Sprite>("ImageBackground/LongNote/Line/0");
 		}
-		Sprite sprite9 = Resources.Load<Sprite>("ImageBackground/" + themeIndex);
-		if (sprite9 != null)
+		Sprite tail = Resources.Load<Sprite>("ImageBackground/LongNote/Tail/" + themeIndex);
+		if (tail != null)
 		{
-			this.sprBgMain.sprite = sprite9;
+			sprTail = tail;
+		}
+		else
+		{
+			sprTail = Resources.Load<Sprite>("ImageBackground/LongNote/Tail/0");
+		}
+		Sprite head = Resources.Load<Sprite>("ImageBackground/LongNote/Head/" + themeIndex);
+		if (head != null)
+		{
+			sprHead = head;
+		}
+		else
+		{
+			sprHead = Resources.Load<Sprite>("ImageBackground/LongNote/Head/0");
+		}
+		Sprite dot = Resources.Load<Sprite>("ImageBackground/LongNote/Dot/" + themeIndex);
+		if (dot != null)
+		{
+			sprDot = dot;
+		}
+		else
+		{
+			sprDot = Resources.Load<Sprite>("ImageBackground/LongNote/Dot/0");
+		}
+		Sprite background = Resources.Load<Sprite>("ImageBackground/" + themeIndex);
+		if (background != null)
+		{
+			sprBgMain.sprite = background;
 		}
 		else if (FireBaseMessInit.instance.abBackGround == "B")
 		{
-			this.sprBgMain.sprite = this.bgMain;
+			sprBgMain.sprite = bgMain;
 		}
 		else
 		{
-			this.sprBgMain.sprite = Resources.Load<Sprite>("ImageBackground/0");
+			sprBgMain.sprite = Resources.Load<Sprite>("ImageBackground/0");
 		}
 		// Theme 0 in group "B" always uses the serialized backgrounds, even if ImageBackground/0
 		// exists. The star renderers are only assigned here.
 		if (themeIndex == 0 && FireBaseMessInit.instance.abBackGround == "B")
 		{
-			this.sprBgMain.sprite = this.bgMain;
-			this.sprBgStar1.sprite = this.bgStar1;
-			this.sprBgStar2.sprite = this.bgStar2;
+			sprBgMain.sprite = bgMain;
+			sprBgStar1.sprite = bgStar1;
+			sprBgStar2.sprite = bgStar2;
 		}
 	}
 
@@ -141,7 +141,7 @@ public class ThemeManager : SingletonMono<ThemeManager>
 	{
 		if (item != null)
 		{
-			this.listThemeItem.Add(item);
+			listThemeItem.Add(item);
 		}
 	}
 
@@ -150,25 +150,25 @@ public class ThemeManager : SingletonMono<ThemeManager>
 	/// </summary>
 	public void ReSelectThemeItem(ThemeItemView item)
 	{
-		if (this.listThemeItem == null)
+		if (listThemeItem == null)
 		{
 			return;
 		}
-		for (int i = 0; i < this.listThemeItem.Count; i++)
+		for (int i = 0; i < listThemeItem.Count; i++)
 		{
-			if (this.listThemeItem[i] != item)
+			if (listThemeItem[i] != item)
 			{
-				this.listThemeItem[i].border.enabled = false;
-				this.listThemeItem[i].lbSelect.text = this.select;
-				this.listThemeItem[i].lbSelect.color = Color.white;
-				this.listThemeItem[i].sprButtonSelect.color = this.blue;
+				listThemeItem[i].border.enabled = false;
+				listThemeItem[i].lbSelect.text = select;
+				listThemeItem[i].lbSelect.color = Color.white;
+				listThemeItem[i].sprButtonSelect.color = blue;
 			}
-			else if (this.listThemeItem[i] == item)
+			else if (listThemeItem[i] == item)
 			{
-				this.listThemeItem[i].border.enabled = true;
-				this.listThemeItem[i].lbSelect.text = this.selected;
-				this.listThemeItem[i].lbSelect.color = this.blue;
-				this.listThemeItem[i].sprButtonSelect.color = Color.white;
+				listThemeItem[i].border.enabled = true;
+				listThemeItem[i].lbSelect.text = selected;
+				listThemeItem[i].lbSelect.color = blue;
+				listThemeItem[i].sprButtonSelect.color = Color.white;
 			}
 		}
 	}
@@ -177,23 +177,16 @@ public class ThemeManager : SingletonMono<ThemeManager>
 	{
 		// Counts unlocked items among the registered views only. For example, 3 unlocked of 10
 		// gives "(3/10)".
-		int count = this.listThemeItem.Count;
-		int num = 0;
-		for (int i = 0; i < this.listThemeItem.Count; i++)
+		int count = listThemeItem.Count;
+		int unlocked = 0;
+		for (int i = 0; i < listThemeItem.Count; i++)
 		{
-			if (this.listThemeItem[i].isThisThemeUnlock)
+			if (listThemeItem[i].isThisThemeUnlock)
 			{
-				num++;
+				unlocked++;
 			}
 		}
-		this.lbThemeName.text = string.Concat(new object[]
-		{
-			"Select your styles (",
-			num,
-			"/",
-			count,
-			")"
-		});
+		lbThemeName.text = "Select your styles (" + unlocked + "/" + count + ")";
 	}
 
 	public Sprite sprNoteSimple;

@@ -5,24 +5,24 @@ public class TutorialManager : MonoBehaviour
 	private void Awake()
 	{
 		// Each flag is stored as 1 once its tutorial is done. Any value above 0 counts as done.
-		this.firstTutoShow = (PlayerPrefs.GetInt("firstTutorialShow", 0) > 0);
-		this.upStageTutorial = (PlayerPrefs.GetInt("upStageTutorial", 0) > 0);
-		this.boostTutorial = (PlayerPrefs.GetInt("boostTutorial", 0) > 0);
+		firstTutoShow = (PlayerPrefs.GetInt("firstTutorialShow", 0) > 0);
+		upStageTutorial = (PlayerPrefs.GetInt("upStageTutorial", 0) > 0);
+		boostTutorial = (PlayerPrefs.GetInt("boostTutorial", 0) > 0);
 		// Delayed by one second after Awake.
-		base.Invoke("TryShowFirstTutorial", 1f);
+		Invoke("TryShowFirstTutorial", 1f);
 	}
 
 	private void OnEnable()
 	{
-		this.CheckButtonActive();
+		CheckButtonActive();
 		// The hints fire only at exactly these song indices: 1 for up-stage and 5 for boost.
-		if (!this.upStageTutorial && Static.indexNextSong == 1)
+		if (!upStageTutorial && Static.indexNextSong == 1)
 		{
-			this.ShowUpStageTutorial();
+			ShowUpStageTutorial();
 		}
-		if (!this.boostTutorial && Static.indexNextSong == 5)
+		if (!boostTutorial && Static.indexNextSong == 5)
 		{
-			this.ShowBoostTutorial();
+			ShowBoostTutorial();
 		}
 	}
 
@@ -31,46 +31,46 @@ public class TutorialManager : MonoBehaviour
 		// Buttons appear by progress: up-stage after 0, character after 2, boost after 4.
 		if (Static.indexNextSong > 0)
 		{
-			this.objUpStage.SetActive(true);
+			objUpStage.SetActive(true);
 		}
 		else
 		{
-			this.objUpStage.SetActive(false);
+			objUpStage.SetActive(false);
 		}
 		if (Static.indexNextSong > 2)
 		{
-			this.objUpChar.SetActive(true);
-			this.objChar.SetActive(true);
+			objUpChar.SetActive(true);
+			objChar.SetActive(true);
 		}
 		else
 		{
-			this.objUpChar.SetActive(false);
-			this.objChar.SetActive(false);
+			objUpChar.SetActive(false);
+			objChar.SetActive(false);
 		}
 		if (Static.indexNextSong > 4)
 		{
-			this.objBoost.SetActive(true);
+			objBoost.SetActive(true);
 		}
 		else
 		{
-			this.objBoost.SetActive(false);
+			objBoost.SetActive(false);
 		}
 	}
 
 	private void ShowUpStageTutorial()
 	{
-		this.showUpStageTutorial = true;
-		this.objHand.SetActive(true);
-		this.objHand.transform.localPosition = new Vector3(-231f, 162f, 0f);
-		this.objSpendTutorial.SetActive(true);
+		showUpStageTutorial = true;
+		objHand.SetActive(true);
+		objHand.transform.localPosition = new Vector3(-231f, 162f, 0f);
+		objSpendTutorial.SetActive(true);
 	}
 
 	public void StopShowUpStageTutorial()
 	{
-		this.showUpStageTutorial = false;
-		this.objHand.SetActive(false);
-		this.objSpendTutorial.SetActive(false);
-		this.upStageTutorial = true;
+		showUpStageTutorial = false;
+		objHand.SetActive(false);
+		objSpendTutorial.SetActive(false);
+		upStageTutorial = true;
 		// Persisted here, so the up-stage hint is shown again on each enable until it has been
 		// stopped once.
 		PlayerPrefs.SetInt("upStageTutorial", 1);
@@ -78,22 +78,22 @@ public class TutorialManager : MonoBehaviour
 
 	private void TryShowFirstTutorial()
 	{
-		if (!this.firstTutoShow)
+		if (!firstTutoShow)
 		{
-			this.objHand.SetActive(true);
-			this.objHand.transform.localPosition = this.posPlay;
+			objHand.SetActive(true);
+			objHand.transform.localPosition = posPlay;
 		}
 		else
 		{
-			this.objHand.SetActive(false);
+			objHand.SetActive(false);
 		}
 	}
 
 	public void StopShowFirstTutorial()
 	{
-		this.firstTutoShow = true;
+		firstTutoShow = true;
 		PlayerPrefs.SetInt("firstTutorialShow", 1);
-		this.objHand.SetActive(false);
+		objHand.SetActive(false);
 	}
 
 	/// <summary>
@@ -103,20 +103,20 @@ public class TutorialManager : MonoBehaviour
 	/// </summary>
 	private void ShowBoostTutorial()
 	{
-		int @int = PlayerPrefs.GetInt("keyNumberBoost", 0);
-		@int++;
-		PlayerPrefs.SetInt("keyNumberBoost", @int);
+		int numberBoost = PlayerPrefs.GetInt("keyNumberBoost", 0);
+		numberBoost++;
+		PlayerPrefs.SetInt("keyNumberBoost", numberBoost);
 		PlayerPrefs.SetInt("boostTutorial", 1);
-		this.showBoostTutorial = true;
-		this.objHand.SetActive(true);
-		this.objHand.transform.localPosition = new Vector3(44f, 171f, 0f);
+		showBoostTutorial = true;
+		objHand.SetActive(true);
+		objHand.transform.localPosition = new Vector3(44f, 171f, 0f);
 	}
 
 	public void StopBoostTutorial()
 	{
-		this.boostTutorial = true;
-		this.showBoostTutorial = false;
-		this.objHand.SetActive(false);
+		boostTutorial = true;
+		showBoostTutorial = false;
+		objHand.SetActive(false);
 		PlayerPrefs.SetInt("boostTutorial", 1);
 	}
 
