@@ -33,7 +33,7 @@ namespace Evvezo.PianoChallenge
         [SerializeField]
         private AudioSource giftMusicEff;
 
-        public GiftManager.GiftType _giftType;
+        public GiftType _giftType;
 
         [SerializeField]
         private int minDiamondReward = 10;
@@ -47,7 +47,7 @@ namespace Evvezo.PianoChallenge
 
         private void OnEnable()
         {
-            this.updateNumGift();
+            updateNumGift();
         }
 
         /// <summary>
@@ -56,32 +56,32 @@ namespace Evvezo.PianoChallenge
         /// </summary>
         public void OpenGiftOnClick()
         {
-            if (this.canOpen)
+            if (canOpen)
             {
-                this.canOpen = false;
-                TweenAlpha component = this.giftBox.GetComponent<TweenAlpha>();
-                component.enabled = true;
-                component.PlayForward();
-                this._shineAnim.enabled = true;
-                this._shineAnim.PlayForward();
-                this.giftMusicEff.PlayDelayed(0.3f);
+                canOpen = false;
+                TweenAlpha giftBoxTween = giftBox.GetComponent<TweenAlpha>();
+                giftBoxTween.enabled = true;
+                giftBoxTween.PlayForward();
+                _shineAnim.enabled = true;
+                _shineAnim.PlayForward();
+                giftMusicEff.PlayDelayed(0.3f);
                 // The shared count drops before the check below, so the last box takes the hide
                 // path.
                 Static.numberOfGift--;
-                this.giftNoti.SetActive(false);
-                this.updateNumGift();
-                if (this._giftType == GiftManager.GiftType.Diamond)
+                giftNoti.SetActive(false);
+                updateNumGift();
+                if (_giftType == GiftType.Diamond)
                 {
-                    this.GiftDiamond.GetComponent<TweenAlpha>().enabled = true;
-                    this.GiftDiamond.GetComponent<TweenAlpha>().PlayForward();
+                    GiftDiamond.GetComponent<TweenAlpha>().enabled = true;
+                    GiftDiamond.GetComponent<TweenAlpha>().PlayForward();
                     // The int overload of Random.Range excludes its upper bound; the +1 makes
                     // maxDiamondReward reachable, giving 10 to 30 with the defaults.
-                    int DiamondReward = Random.Range(this.minDiamondReward, this.maxDiamondReward + 1);
-                    if (this.resultScene != null)
+                    int DiamondReward = Random.Range(minDiamondReward, maxDiamondReward + 1);
+                    if (resultScene != null)
                     {
-                        base.StartCoroutine(this.resultScene.UpdateDiamondReward(DiamondReward));
+                        StartCoroutine(resultScene.UpdateDiamondReward(DiamondReward));
                     }
-                    this.AnimationDiamondReward(DiamondReward);
+                    AnimationDiamondReward(DiamondReward);
                     // The profile total is updated at once, while the label counts up over the
                     // animation.
                     SingletonMono<ProfileHelper>.Instance.CurrentDiamond += DiamondReward;
@@ -90,11 +90,11 @@ namespace Evvezo.PianoChallenge
                 // about 3.4 s before the next tap is taken.
                 if (Static.numberOfGift > 0)
                 {
-                    base.StartCoroutine(this.resetForNextGift(2f));
+                    StartCoroutine(resetForNextGift(2f));
                 }
                 else
                 {
-                    base.StartCoroutine(this.HideGift(4f));
+                    StartCoroutine(HideGift(4f));
                 }
             }
         }
@@ -102,7 +102,7 @@ namespace Evvezo.PianoChallenge
         private void AnimationDiamondReward(int DiamondReward)
         {
             int animatingScore = 0;
-            UILabel txtGiftDiamond = this.GiftDiamond.GetComponentInChildren<UILabel>();
+            UILabel txtGiftDiamond = GiftDiamond.GetComponentInChildren<UILabel>();
             // Tweens a local int from 0 to the reward over 0.7 s after a 0.3 s delay, matching the
             // music delay.
             DOTween.To(() => animatingScore, delegate (int x)
@@ -120,28 +120,27 @@ namespace Evvezo.PianoChallenge
         private IEnumerator resetForNextGift(float delay)
         {
             yield return new WaitForSeconds(delay);
-            if (this._giftType == GiftManager.GiftType.Diamond)
+            if (_giftType == GiftType.Diamond)
             {
-                this.GiftDiamond.GetComponent<TweenAlpha>().enabled = true;
-                this.GiftDiamond.GetComponent<TweenAlpha>().PlayReverse();
+                GiftDiamond.GetComponent<TweenAlpha>().enabled = true;
+                GiftDiamond.GetComponent<TweenAlpha>().PlayReverse();
             }
             yield return new WaitForSeconds(0.6f);
-            this._shineAnim.enabled = true;
-            this._shineAnim.PlayReverse();
+            _shineAnim.enabled = true;
+            _shineAnim.PlayReverse();
             yield return new WaitForSeconds(0.5f);
-            TweenAlpha _hideGifBox = this.giftBox.GetComponent<TweenAlpha>();
+            TweenAlpha _hideGifBox = giftBox.GetComponent<TweenAlpha>();
             _hideGifBox.enabled = true;
             _hideGifBox.PlayReverse();
-            this.giftNoti.SetActive(true);
+            giftNoti.SetActive(true);
             yield return new WaitForSeconds(0.3f);
-            this.canOpen = true;
-            yield break;
+            canOpen = true;
         }
 
         private void updateNumGift()
         {
-            this.txtNumGift.text = string.Empty + Static.numberOfGift;
-            base.gameObject.GetComponent<UISprite>().color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
+            txtNumGift.text = Static.numberOfGift.ToString();
+            gameObject.GetComponent<UISprite>().color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
         }
 
         /// <summary>
@@ -150,15 +149,14 @@ namespace Evvezo.PianoChallenge
         private IEnumerator HideGift(float delay)
         {
             yield return new WaitForSeconds(delay);
-            this._hideGift.enabled = true;
-            this._hideGift.PlayForward();
+            _hideGift.enabled = true;
+            _hideGift.PlayForward();
             yield return new WaitForSeconds(0.5f);
-            if (this.resultScene != null)
+            if (resultScene != null)
             {
-                this.resultScene.TryShowNewBest();
+                resultScene.TryShowNewBest();
             }
-            Object.Destroy(base.gameObject);
-            yield break;
+            Object.Destroy(gameObject);
         }
     }
 }
