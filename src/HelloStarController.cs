@@ -120,7 +120,7 @@ public class HelloStarController : MonoBehaviour {
         // The button check is deferred 0.2 s rather than run inline on enable.
         Invoke("CheckStatusUpgradeButton", 0.2f);
         // The song index is zero-based but shown one-based, so index 0 displays "1".
-        lbNextIndexSong.text = Static.indexNextSong + 1 + string.Empty;
+        lbNextIndexSong.text = (Static.indexNextSong + 1).ToString();
     }
 
     private void OnDisable() {
@@ -280,15 +280,13 @@ public class HelloStarController : MonoBehaviour {
     /// </summary>
     private void UpdateProgressChar() {
         lbLevelChar.text = SingletonMono<HelloStarManager>.instance.levelChar.ToString();
-        var a = SingletonMono<HelloStarManager>.instance.levelChar;
-        var modded = a % 5;
+        var modded = SingletonMono<HelloStarManager>.instance.levelChar % 5;
         progressLvChar.value = modded / 5.0f;
     }
 
     private void UpdateProgressStage() {
         lbLevelStage.text = SingletonMono<HelloStarManager>.instance.levelStage.ToString();
-        var a = SingletonMono<HelloStarManager>.instance.levelStage;
-        var modded = a % 5;
+        var modded = SingletonMono<HelloStarManager>.instance.levelStage % 5;
         progressLvStage.value = modded / 5.0f;
     }
 
@@ -471,8 +469,7 @@ public class HelloStarController : MonoBehaviour {
         // A stereo unlocks only at stage levels ending in 5. Level 5 gives index 0, 15 gives 1 and
         // 25 gives 2. Any other level leaves -1, which never exceeds the current index.
         int stereo = -1;
-        var a = curLevel % 10;
-        if (a == 5) {
+        if (curLevel % 10 == 5) {
             stereo = curLevel / 10;
         }
 
@@ -524,9 +521,9 @@ public class HelloStarController : MonoBehaviour {
         // The purchase needs strictly more diamonds than the cost. Otherwise the no-coin popup
         // opens.
         if (ProfileHelper.instance.CurrentDiamond > SingletonMono<HelloStarManager>.instance.currentCharValue) {
-            var num = (GameObject) Instantiate(prefapCoin, lbUpgradeCharValue.transform.position, Quaternion.identity);
+            var coin = Instantiate(prefapCoin, lbUpgradeCharValue.transform.position, Quaternion.identity);
             var val = Mathf.Round(SingletonMono<HelloStarManager>.instance.currentCharValue * 10.0f) / 10.0f;
-            num.GetComponent<UILabel>().text = "-" + val.ToString();
+            coin.GetComponent<UILabel>().text = "-" + val.ToString();
 
             // The manager recalculates the cost and calls back to refresh the label. The floating
             // "-cost" text above is built from the old cost before the upgrade.
@@ -550,9 +547,9 @@ public class HelloStarController : MonoBehaviour {
 
     public void UpgradeStageOnclick() {
         if (ProfileHelper.instance.CurrentDiamond > SingletonMono<HelloStarManager>.instance.currentStageValue) {
-            var num = (GameObject) Instantiate(prefapCoin, lbUpgradeStageValue.transform.position, Quaternion.identity);
+            var coin = Instantiate(prefapCoin, lbUpgradeStageValue.transform.position, Quaternion.identity);
             var val = Mathf.Round(SingletonMono<HelloStarManager>.instance.currentStageValue * 10.0f) / 10.0f;
-            num.GetComponent<UILabel>().text = "-" + val.ToString();
+            coin.GetComponent<UILabel>().text = "-" + val.ToString();
 
             SingletonMono<HelloStarManager>.instance.UpgradeStage(() => ShowCurrentStageValue());
             ShowHeartAddVfx(posShowHeartPrefap, SingletonMono<HelloStarManager>.instance.upgradeHeart);
@@ -597,7 +594,7 @@ public class HelloStarController : MonoBehaviour {
 
     private void CheckUserComeBack() {
         if (SingletonMono<HelloStarManager>.Instance.UserComback()) {
-            Evvezo.PianoChallenge.SceneManager.Instance.OpenPopup(ProjectConstants.Scenes.PopupComeBack, null);
+            SceneManager.Instance.OpenPopup(ProjectConstants.Scenes.PopupComeBack, null);
         }
     }
 
@@ -653,7 +650,7 @@ public class HelloStarController : MonoBehaviour {
         // the volume to 0.65 when the screen returns.
         SetMusicBG(0.0f);
         SingletonMono<HelloStarManager>.instance.StopBoostHeart();
-        SongManager.Instance.TryToPlay(GameManager.Instance.StoreData.listAllSongs[Static.indexNextSong], GroupHomeSceneType.Home + string.Empty, "replay"); 
+        SongManager.Instance.TryToPlay(GameManager.Instance.StoreData.listAllSongs[Static.indexNextSong], GroupHomeSceneType.Home.ToString(), "replay"); 
     }
 
     public void SetMusicBG(float volume) {
@@ -669,13 +666,13 @@ public class HelloStarController : MonoBehaviour {
             return;
         }
 
-        var num = (GameObject) Instantiate(prefapHeart, pos.position, Quaternion.identity);
+        var heart = Instantiate(prefapHeart, pos.position, Quaternion.identity);
         var val = Mathf.Round(value * 10.0f) / 10.0f;
         if (value > 0) {
-            num.GetComponent<UILabel>().text = "+" + val.ToString();
+            heart.GetComponent<UILabel>().text = "+" + val.ToString();
         }
         else {
-            num.GetComponent<UILabel>().text = string.Empty;
+            heart.GetComponent<UILabel>().text = string.Empty;
         }
     }
 
@@ -685,8 +682,8 @@ public class HelloStarController : MonoBehaviour {
 
     private void ShowHeartIngame() {
         if (bgPanel.activeInHierarchy) {
-            var num = (GameObject) Instantiate(prefapHeartInGame, transform.position, Quaternion.identity);
-            num.transform.localPosition = posHeartInGame.position;
+            var heart = Instantiate(prefapHeartInGame, transform.position, Quaternion.identity);
+            heart.transform.localPosition = posHeartInGame.position;
         }
     }
 
