@@ -199,7 +199,7 @@ namespace Brasanix
 
         void UpdateTouchNotStarted(Vector3 pos)
         {
-            Vector2 from = (Vector2)bgCamera.ScreenToWorldPoint(pos);
+            Vector2 from = bgCamera.ScreenToWorldPoint(pos);
             // A tiny area just below the touch point, so a single collider under the finger is
             // hit.
             Vector2 to = new Vector2(from.x + 0.001f, from.y - 0.1f);
@@ -707,10 +707,10 @@ namespace Brasanix
         {
             LinkedListNode<PSNote> n = notes.First;
             while(n != null) {
-                LinkedListNode<PSNote> iNext = n;
+                LinkedListNode<PSNote> current = n;
                 // The next node is read before the current one may be removed from the list.
-                n = iNext.Next;
-                PSNote note = iNext.Value;
+                n = current.Next;
+                PSNote note = current.Value;
                 if(note.NeedUpdate) {
                     note.UpdateActions(deltaMs);
                 }
@@ -727,7 +727,7 @@ namespace Brasanix
                         GoDead();
                         return;
                     }
-                    notes.Remove(iNext);
+                    notes.Remove(current);
                     note.gameObject.SetActive(false);
                     if(note.GetType() == typeof(PSSimpleNote)) {
                         simpleNotePool.Add((PSSimpleNote)note);
@@ -760,7 +760,7 @@ namespace Brasanix
             if(col == null || noteToTouch != col.gameObject.GetComponent<PSNote>()) {
                 return;
             }
-            Vector2 pos = (Vector2)noteCamera.transform.worldToLocalMatrix.MultiplyPoint(origin);
+            Vector2 pos = noteCamera.transform.worldToLocalMatrix.MultiplyPoint(origin);
             lineMissed = (int)(pos.x / 270f);
             // Integer division truncates toward zero, so negative x needs one less for the correct
             // lane.
@@ -775,7 +775,7 @@ namespace Brasanix
         {
             switch(phase) {
             case TouchPhase.Began:
-                Vector2 from = (Vector2)noteCamera.ScreenToWorldPoint(pos);
+                Vector2 from = noteCamera.ScreenToWorldPoint(pos);
                 Vector2 to = new Vector2(from.x, from.y - 0.001f);
                 Collider2D col = Physics2D.OverlapArea(from, to, 2048);
                 if(col == null) {

@@ -53,24 +53,24 @@ namespace Brasanix
         {
             // Fraction of the tile filled, offset by 366 units; once it passes the point
             // DOT_MARGIN below the top the tail fills the whole tile and the head hides.
-            float height2 = timeMs / duration + 366f / height;
+            float tailFraction = timeMs / duration + 366f / height;
             float marginHeight = (height - DOT_MARGIN) / height;
-            if(height2 > marginHeight) {
-                height2 = 1;
+            if(tailFraction > marginHeight) {
+                tailFraction = 1;
                 noteHead.SetActive(false);
                 blinkAnimation.SetActive(false);
             } else {
                 // The head sits 486 units above the filled part, capped at the tile top.
-                float height3 = timeMs / duration + 486f / height;
-                if(height3 > 1) {
-                    height3 = 1;
+                float headFraction = timeMs / duration + 486f / height;
+                if(headFraction > 1) {
+                    headFraction = 1;
                 }
-                pos.y = height * height3;
+                pos.y = height * headFraction;
                 noteHead.transform.localPosition = pos;
             }
-            scale.y = sy * height2;
+            scale.y = sy * tailFraction;
             noteTail.transform.localScale = scale;
-            pos.y = height * height2 / 2;
+            pos.y = height * tailFraction / 2;
             noteTail.transform.localPosition = pos;
         }
 
@@ -87,8 +87,8 @@ namespace Brasanix
             // Scale factor that makes the background 270 units wide, then its height is stretched
             // to the tile height.
             k = noteBg.bounds.size.x / 270f;
-            float height99 = noteBg.bounds.size.y / k;
-            float k2 = height / height99;
+            float bgHeight = noteBg.bounds.size.y / k;
+            float k2 = height / bgHeight;
             scale = noteBg.transform.localScale;
             scale.y *= k2;
             noteBg.transform.localScale = scale;
@@ -105,10 +105,10 @@ namespace Brasanix
             noteTail.transform.localScale = scale;
 
             k = line.bounds.size.x / 3.2142856f;
-            float height98 = line.bounds.size.y / k;
+            float lineHeight = line.bounds.size.y / k;
             // The line covers the tile height minus DOT_MARGIN, starting DOT_MARGIN from the
             // bottom.
-            k2 = (height - DOT_MARGIN) / height98;
+            k2 = (height - DOT_MARGIN) / lineHeight;
             Vector3 lineScale = line.transform.localScale;
             lineScale.y *= k2;
             line.transform.localScale = lineScale;
@@ -119,10 +119,10 @@ namespace Brasanix
 
         public override int score()
         {
-            float height2 = timeMs / duration + 486f / height;
+            float heldFraction = timeMs / duration + 486f / height;
             // Points are the held length in 486-unit steps, rounded up; e.g. a 1000-unit tile held
             // fully gives ceil((1000+486)/486) = 4.
-            return (int)Mathf.Ceil(height2 * height / 486f);
+            return (int)Mathf.Ceil(heldFraction * height / 486f);
         }
     }
 }

@@ -53,12 +53,12 @@ namespace Brasanix
 
 		public static void Pause()
 		{
-			Synthesizer.synth_pause();
+			synth_pause();
 		}
 
 		public static void Resume()
 		{
-			Synthesizer.synth_resume();
+			synth_resume();
 		}
 
 		/// <summary>
@@ -70,13 +70,13 @@ namespace Brasanix
 			byte[] bytes = (Resources.Load("Audio/" + name) as TextAsset).bytes;
 			if (bytes != null)
 			{
-				Synthesizer.synth_load(bytes, bytes.Length, parallel);
+				synth_load(bytes, bytes.Length, parallel);
 				// In parallel mode the array stays referenced in a static field until
 				// FinishLoading. This stops the garbage collector from reclaiming it while the
 				// plugin may still be reading it.
 				if (parallel)
 				{
-					Synthesizer.data = bytes;
+					data = bytes;
 				}
 			}
 		}
@@ -86,22 +86,22 @@ namespace Brasanix
 		/// </summary>
 		public static void FinishLoading()
 		{
-			Synthesizer.data = null;
+			data = null;
 		}
 
 		public static void Unload()
 		{
-			Synthesizer.synth_unload();
+			synth_unload();
 		}
 
 		public static bool IsLoading()
 		{
-			return Synthesizer.synth_isLoading();
+			return synth_isLoading();
 		}
 
 		public static void Start()
 		{
-			Synthesizer.synth_start();
+			synth_start();
 		}
 
 		public static void Stop()
@@ -110,7 +110,7 @@ namespace Brasanix
 			// propagate.
 			try
 			{
-				Synthesizer.synth_stop();
+				synth_stop();
 			}
 			catch (Exception)
 			{
@@ -119,32 +119,32 @@ namespace Brasanix
 
 		public static void NoteOn(short channel, short key, short velocity)
 		{
-			Synthesizer.synth_noteOn(channel, key, velocity);
+			synth_noteOn(channel, key, velocity);
 		}
 
 		public static void NoteOff(short channel, short key)
 		{
-			Synthesizer.synth_noteOff(channel, key);
+			synth_noteOff(channel, key);
 		}
 
 		public static void ProgramChange(short channel, short param)
 		{
-			Synthesizer.synth_programChange(channel, param);
+			synth_programChange(channel, param);
 		}
 
 		public static void ControlChange(short channel, short param1, short param2)
 		{
-			Synthesizer.synth_controlChange(channel, param1, param2);
+			synth_controlChange(channel, param1, param2);
 		}
 
 		public static void SetGain(float gain)
 		{
-			Synthesizer.synth_setGain(gain);
+			synth_setGain(gain);
 		}
 
 		public static float GetGain()
 		{
-			return Synthesizer.synth_getGain();
+			return synth_getGain();
 		}
 	}
 }
