@@ -16,13 +16,13 @@ public class ItemCategory : MonoBehaviour {
 	/// </summary>
 	public void activeButton()
 	{
-		this.lbCategory.color = new Color32(253, 75, 149, 255);
-		this.line.SetActive(true);
+		lbCategory.color = new Color32(253, 75, 149, 255);
+		line.SetActive(true);
 	}
 
 	public void inActiveButton()
 	{
-		this.lbCategory.color = new Color32(184, 184, 184, 255);
-		this.line.SetActive(false);
+		lbCategory.color = new Color32(184, 184, 184, 255);
+		line.SetActive(false);
 	}
 }

@@ -47,7 +47,7 @@ public class LevelBarInMenu : MonoBehaviour {
                 // Fraction of the current level already earned. With EXPInTotal 200,
                 // ExpNeedtoNextLevel 100 and 250 total exp, the bar shows 0.5. Negative results
                 // are clamped to 0; results above 1 are not clamped here.
-                float progress = (float)(totalExp - lvConfig.EXPInTotal) / (float)commonExp;
+                float progress = (float)(totalExp - lvConfig.EXPInTotal) / commonExp;
                 progress = progress < 0 ? 0 : progress;
                 lvProgress.value = progress;
                 lblLevel.text = userLvl.ToString();

@@ -37,14 +37,14 @@ public class LevelUpRewardPopUp : SSController
 
             // Art and demo sound are loaded from Resources by itemRewardID. If the sprite is
             // missing, the serialized sprite stays; if the clip is missing, no sound plays.
-            Sprite customSon = Resources.Load<Sprite>("InstrumentImage/" + Static.itemRewardID);
+            Sprite rewardSprite = Resources.Load<Sprite>("InstrumentImage/" + Static.itemRewardID);
 
-            if (customSon != null)
+            if (rewardSprite != null)
             {
-                sprInstrument.sprite2D = customSon;
+                sprInstrument.sprite2D = rewardSprite;
             }
 
-            magical = Resources.Load<AudioClip>("InstrumentDemo/" + Static.itemRewardID + "");
+            magical = Resources.Load<AudioClip>("InstrumentDemo/" + Static.itemRewardID);
 
             if(magical!=null)
             {
@@ -62,11 +62,11 @@ public class LevelUpRewardPopUp : SSController
 
             Static.showStyles = "Theme";
 
-            Sprite customSon = Resources.Load<Sprite>("ImageBackground/thumb/" + Static.itemRewardID);
+            Sprite rewardSprite = Resources.Load<Sprite>("ImageBackground/thumb/" + Static.itemRewardID);
 
-            if (customSon != null)
+            if (rewardSprite != null)
             {
-                sprTheme.sprite2D = customSon;
+                sprTheme.sprite2D = rewardSprite;
             }
 
             magical = Resources.Load<AudioClip>("InstrumentDemo/Magical02");

@@ -48,20 +48,20 @@ public class PopUpLevelUpScene : SSController
         // caller's list.
         levelUps.RemoveAt(0);
 
-        int v = SingletonMono<ProfileHelper>.Instance.GetUserLevel();
+        int userLevel = SingletonMono<ProfileHelper>.Instance.GetUserLevel();
         //Log for firebase user Property
-        SingletonMono<FireBaseMessInit>.Instance.SetUserProperty("Level", v.ToString());
-        SingletonMono<FireBaseMessInit>.Instance.SetUserProperty("lvl", v.ToString());
+        SingletonMono<FireBaseMessInit>.Instance.SetUserProperty("Level", userLevel.ToString());
+        SingletonMono<FireBaseMessInit>.Instance.SetUserProperty("lvl", userLevel.ToString());
 
-        lblLevel.text = v.ToString();
+        lblLevel.text = userLevel.ToString();
 
-        listSongdata = SingletonMono<GameManager>.Instance.StoreData.GetSongDataModelByLevel(v);
+        listSongdata = SingletonMono<GameManager>.Instance.StoreData.GetSongDataModelByLevel(userLevel);
 
         if (listSongdata != null && listSongdata.Count > 0 && listSongdata[0] != null)
         {
             // When the current level unlocks songs, the instrument block stays visible only at
             // levels 6, 12 and 21.
-            switch (v)
+            switch (userLevel)
             {
                 case 12:
                 case 6:
@@ -78,7 +78,6 @@ public class PopUpLevelUpScene : SSController
 
     private void SetSongListUnlock(int level, SongDataModel premiumSong)
     {
-        StoreDataModel storeData = SingletonMono<GameManager>.Instance.StoreData;
         List<SongDataModel> models = SingletonMono<GameManager>.Instance.StoreData.GetSongDataModelByLevel(level);
         // With no songs and no premium song, the count label is hidden and no items are built.
         if ((models == null || models.Count == 0) && premiumSong == null)

@@ -14,39 +14,39 @@ namespace Evvezo.PianoChallenge
         public void OnEnable()
         {
 
-            Animator a = GetComponent<Animator>();
+            Animator animator = GetComponent<Animator>();
             if (SingletonMono<GroupHomeSceneManager>.Instance.lastPanel == GroupHomeSceneType.SettingUI)
             {
-                a.SetTrigger("showtoleft");
+                animator.SetTrigger("showtoleft");
             }
             else
             {
-                a.SetTrigger("showtoleft");
+                animator.SetTrigger("showtoleft");
             }
 
             // Removing before adding keeps exactly one handler across repeated enables, so one
             // panel change never fires the hide trigger twice.
-            SingletonMono<GroupHomeSceneManager>.Instance.onPanelChange -= new System.Action<GroupHomeSceneType>(OnSceneChange);
-            SingletonMono<GroupHomeSceneManager>.Instance.onPanelChange += new System.Action<GroupHomeSceneType>(OnSceneChange);
+            SingletonMono<GroupHomeSceneManager>.Instance.onPanelChange -= OnSceneChange;
+            SingletonMono<GroupHomeSceneManager>.Instance.onPanelChange += OnSceneChange;
         }
 
         public void OnDisable()
         {
-            SingletonMono<GroupHomeSceneManager>.Instance.onPanelChange -= new System.Action<GroupHomeSceneType>(OnSceneChange);
+            SingletonMono<GroupHomeSceneManager>.Instance.onPanelChange -= OnSceneChange;
         }
 
         private void OnSceneChange(GroupHomeSceneType panel)
         {
 
-            Animator a = GetComponent<Animator>();
+            Animator animator = GetComponent<Animator>();
             if (panel == GroupHomeSceneType.SettingUI)
             {
-                a.SetTrigger("hidetoright");
+                animator.SetTrigger("hidetoright");
 
             }
             else
             {
-                a.SetTrigger("hidetoright");
+                animator.SetTrigger("hidetoright");
 
             }
 

@@ -22,10 +22,10 @@ namespace Evvezo.PianoChallenge
         {
             // A payload that is not a System.Action leaves onContinue null, so Continue only
             // closes the scene.
-            this.onContinue = (data as System.Action);
+            onContinue = data as System.Action;
             string text = SingletonMono<GameManager>.Instance.GameConfigs.updatePrompt;
-            this.continueButton.SetActive(text != "mandatory");
-            this.instruction.text = ((!(text == "mandatory")) ? Localization.Get("355") : Localization.Get("356"));
+            continueButton.SetActive(text != "mandatory");
+            instruction.text = text != "mandatory" ? Localization.Get("355") : Localization.Get("356");
         }
 
         public void Continue()
@@ -33,9 +33,9 @@ namespace Evvezo.PianoChallenge
             // The scene closes before the callback runs, so the callback acts after this popup is
             // gone.
             SingletonMono<SceneManager>.Instance.CloseScene();
-            if (this.onContinue != null)
+            if (onContinue != null)
             {
-                this.onContinue();
+                onContinue();
             }
         }
 
