@@ -61,7 +61,7 @@ internal class ABTestManager
     }
     public string ABSoundfont() {
        
-        System.Collections.Generic.IDictionary<string, object> defaults = new System.Collections.Generic.Dictionary<string, object>();
+        IDictionary<string, object> defaults = new Dictionary<string, object>();
         defaults.Add("ab_soundfont", "A");
         // Defaults are set before every read, so "A" is returned whenever no fetched value exists
         // for "ab_soundfont".

@@ -69,13 +69,13 @@ public class PlayerItemView : MonoBehaviour
             // rating of zero counts as a loss.
             if (AvNetworkManager.instance.SID == player.sid)
             {
-                winMedal.SetActive((ProfileHelper.Instance.BattleRating > 0));
-                loseMedal.SetActive((ProfileHelper.Instance.BattleRating <= 0));
+                winMedal.SetActive(ProfileHelper.Instance.BattleRating > 0);
+                loseMedal.SetActive(ProfileHelper.Instance.BattleRating <= 0);
             }
             else
             {
-                winMedal.SetActive((player.battleRating > 0));
-                loseMedal.SetActive((player.battleRating <= 0));
+                winMedal.SetActive(player.battleRating > 0);
+                loseMedal.SetActive(player.battleRating <= 0);
             }
         }
         else

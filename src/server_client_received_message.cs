@@ -108,8 +108,7 @@ public class M_S_Join_Room_Status : M_S_Base
     {
         Evvezo.server.protobuf.PC.Dataclass.ANNOUCERoomJoinStatus data = _data.an_room_join_status;
         this.extra = data.extra;
-        RoomServerData roomMess = new RoomServerData(data.room);
-        this.room = roomMess;
+        this.room = new RoomServerData(data.room);
         this.room_id = data.room_id;
     }
 

@@ -87,8 +87,7 @@ public class RoomServerData {
         Evvezo.server.protobuf.PC.Dataclass.DataPlayerInfor[] tab = new Evvezo.server.protobuf.PC.Dataclass.DataPlayerInfor[data.list_player_view.Count];
         data.list_player_view.CopyTo(tab, 0);
         for (int index = 0; index < tab.Length; index++) {
-            ServerPlayerView playView = new ServerPlayerView(tab[index]);
-            lstPlayView.Add(playView);
+            lstPlayView.Add(new ServerPlayerView(tab[index]));
         }
         this.list_player_view = lstPlayView;
     }
