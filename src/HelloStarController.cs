@@ -407,10 +407,8 @@ public class HelloStarController : MonoBehaviour {
             currentChar = tempChar;
             if (currentChar < listStickMan.Count) {
                 PlayerPrefs.SetInt(keyCurrentCharIndex, currentChar);
-                if (currentChar > maxCurrentChar) {
-                    maxCurrentChar = currentChar;
-                    PlayerPrefs.SetInt(keyMaxCurrentCharIndex, maxCurrentChar);
-                }
+                maxCurrentChar = currentChar;
+                PlayerPrefs.SetInt(keyMaxCurrentCharIndex, maxCurrentChar);
 
                 // The effect positions are stored before the popup opens. The Yes callback later
                 // plays the unlock effects at these positions.
